@@ -1,0 +1,1038 @@
+using System;
+using System.Collections.Generic;
+using ProtoBuf;
+using ProtoBuf.Meta;
+/// <summary>
+/// A protobuf-net type model that serializes the Data types through explicit Write and Read
+/// overloads with fixed field numbers. The base class dispatches to these overloads using the keys
+/// from knownTypes.
+/// </summary>
+public sealed class DataBuilder : TypeModel
+{
+    public DataBuilder()
+    {
+    }
+
+    /// <summary>
+    /// The position of each type in this array is its key. GetKeyImpl returns the index, and
+    /// Serialize and Deserialize switch on the same numbers: Level is 0 and TimeAttack is 8. If an
+    /// entry is reordered, inserted or removed without renumbering both switches, values go to the
+    /// wrong Write or Read overload and the cast there throws.
+    /// </summary>
+    static readonly Type[] knownTypes = new Type[] {
+        typeof(Data.Level),
+        typeof(Data.LevelTables),
+        typeof(Data.LevelTables.Page),
+        typeof(Data.Options),
+        typeof(Data.Package),
+        typeof(Data.PackageAchievement),
+        typeof(Data.PackageTables),
+        typeof(Data.Root),
+        typeof(Data.TimeAttack)
+    };
+
+    /// <summary>
+    /// Writes a Level's fields in ascending field-number order. Zero integers and null references
+    /// are omitted.
+    /// </summary>
+    static void Write(Data.Level obj, ProtoWriter dest)
+    {
+        // Only the exact type is accepted. A subclass might carry members this writer does not
+        // know about, so it is rejected instead of being written without them.
+        if (obj.GetType() != typeof(Data.Level)) ThrowUnexpectedSubtype(typeof(Data.Level), obj.GetType());
+        Int32 val;
+        // Zero is not written. On reading, an absent field leaves the member at whatever the
+        // target already had. So a zero only survives a round trip into a freshly created object;
+        // merging into an existing Level keeps its old non-zero width.
+        if ((val = obj.width) != default(Int32))
+        {
+            // Int32 goes out as a plain varint. A negative value takes ten bytes on the wire,
+            // while small positive values take one or two.
+            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteInt32(val, dest);
+        }
+        if ((val = obj.height) != default(Int32))
+        {
+            ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+            ProtoWriter.WriteInt32(val, dest);
+        }
+        Byte[][] vals1;
+        if ((vals1 = obj.flows) != null)
+        {
+            foreach (Byte[] item in vals1)
+            {
+                // Null entries are dropped without a placeholder. After a round trip the array is
+                // shorter and later entries move down: [a, null, b] reads back as [a, b].
+                if (item == null) continue;
+                {
+                    ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
+                    ProtoWriter.WriteBytes(item, dest);
+                }
+            }
+        }
+        Byte[] val1;
+        if ((val1 = obj.bridge) != null)
+        {
+            ProtoWriter.WriteFieldHeader(4, WireType.String, dest);
+            ProtoWriter.WriteBytes(val1, dest);
+        }
+        if ((val1 = obj.block) != null)
+        {
+            ProtoWriter.WriteFieldHeader(5, WireType.String, dest);
+            ProtoWriter.WriteBytes(val1, dest);
+        }
+        if ((val1 = obj.bend) != null)
+        {
+            ProtoWriter.WriteFieldHeader(6, WireType.String, dest);
+            ProtoWriter.WriteBytes(val1, dest);
+        }
+        if ((val1 = obj.cross) != null)
+        {
+            ProtoWriter.WriteFieldHeader(7, WireType.String, dest);
+            ProtoWriter.WriteBytes(val1, dest);
+        }
+        String val2;
+        // Field 100 carries key in every type that has one. Field numbers are the file format.
+        // Changing a number here or in the matching Read case makes existing files load into the
+        // wrong member or have that field skipped.
+        if ((val2 = obj.key) != null)
+        {
+            ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
+            ProtoWriter.WriteString(val2, dest);
+        }
+    }
+    /// <summary>
+    /// Reads a Level into obj, or creates one if obj is null, and returns the filled instance.
+    /// Fields may arrive in any order.
+    /// </summary>
+    static Data.Level Read(Data.Level obj, ProtoReader source)
+    {
+        Int32 num;
+        // ReadFieldHeader returns zero at the end of the current sub-item or stream, which ends
+        // the loop.
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.Level val2;
+            Int32 num2;
+            switch (num)
+            {
+                default:
+                    // Unknown field numbers are skipped, so data that carries extra fields still
+                    // loads. NoteObject registers a new instance with the reader as soon as it
+                    // exists, before any of its fields are read. Every case repeats the creation,
+                    // so whichever field comes first creates the object.
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    obj.width = source.ReadInt32();
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    obj.height = source.ReadInt32();
+                    break;
+                case 3:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    val2 = obj;
+                    // Repeated fields merge rather than replace. The entries read here are
+                    // appended after whatever flows the target already holds. For example, with
+                    // two existing entries and three incoming, the new array has five: the old
+                    // ones at indexes 0 and 1 and the new ones at 2 to 4. A second, non-adjacent
+                    // run of field 3 in the same message is appended in the same way.
+                    Byte[][] val6 = val2.flows, val5;
+                    List<Byte[]> val3 = new List<Byte[]>();
+                    num2 = source.FieldNumber;
+                    // The outer loop has already consumed the first item's header, so the body
+                    // runs once before the check. TryReadFieldHeader then consumes only further
+                    // headers with this same field number. Any other header is left for the outer
+                    // loop.
+                    do
+                    {
+                        // Passing null makes each flow entry a fresh array. Repeated entries
+                        // therefore stay separate instead of being joined like the single byte
+                        // fields below.
+                        val3.Add(ProtoReader.AppendBytes(null, source));
+                    } while (source.TryReadFieldHeader(num2));
+                    Byte[][] val8 = val6;
+                    num2 = val6 == null ? 0 : val8.Length;
+                    val5 = new Byte[num2 + val3.Count][];
+                    if (num2 != 0) val6.CopyTo(val5, 0);
+                    val3.CopyTo(val5, num2);
+                    Byte[][] val4;
+                    if ((val4 = val5) != null) val2.flows = val4;
+                    break;
+                case 4:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    val2 = obj;
+                    Byte[] val7;
+                    // AppendBytes adds onto the existing array. If field 4 occurs twice, or the
+                    // target already has bridge bytes, the result is the old bytes followed by the
+                    // new ones, not a replacement. The same holds for block, bend, cross and
+                    // color.
+                    if ((val7 = ProtoReader.AppendBytes(obj.bridge, source)) != null) val2.bridge = val7;
+                    break;
+                case 5:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    val2 = obj;
+                    if ((val7 = ProtoReader.AppendBytes(obj.block, source)) != null) val2.block = val7;
+                    break;
+                case 6:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    val2 = obj;
+                    if ((val7 = ProtoReader.AppendBytes(obj.bend, source)) != null) val2.bend = val7;
+                    break;
+                case 7:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    val2 = obj;
+                    if ((val7 = ProtoReader.AppendBytes(obj.cross, source)) != null) val2.cross = val7;
+                    break;
+                case 100:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+                    val2 = obj;
+                    // For string fields the last occurrence wins. The null check leaves the
+                    // previous value in place.
+                    String val; if ((val = source.ReadString()) != null) val2.key = val;
+                    break;
+            }
+        }
+        // An empty message still produces a new Level, so this method never returns null.
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Writes pages as field 1 and levels as field 2, each element as its own nested message. Null
+    /// elements are dropped.
+    /// </summary>
+    static void Write(Data.LevelTables obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.LevelTables)) ThrowUnexpectedSubtype(typeof(Data.LevelTables), obj.GetType());
+        Data.LevelTables.Page[] vals1;
+        SubItemToken tok;
+        if ((vals1 = obj.pages) != null)
+        {
+            foreach (Data.LevelTables.Page val1 in vals1)
+            {
+                if (val1 == null) continue;
+                {
+                    // Nested messages go out as length-delimited fields. StartSubItem and
+                    // EndSubItem must pair around exactly one Write so the length prefix covers
+                    // only the child's bytes.
+                    ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
+                    tok = ProtoWriter.StartSubItem(val1, dest);
+                    Write(val1, dest);
+                    ProtoWriter.EndSubItem(tok, dest);
+                }
+            }
+        }
+        Data.Level[] vals2;
+        if ((vals2 = obj.levels) != null)
+        {
+            foreach (Data.Level val2 in vals2)
+            {
+                if (val2 == null) continue;
+                {
+                    ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
+                    tok = ProtoWriter.StartSubItem(val2, dest);
+                    Write(val2, dest);
+                    ProtoWriter.EndSubItem(tok, dest);
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// Reads pages and levels, appending to any arrays the target already holds.
+    /// </summary>
+    static Data.LevelTables Read(Data.LevelTables obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.LevelTables.Page[] vals2;
+            List<Data.LevelTables.Page> list1;
+            Int32 num2;
+            Data.Level[] vals3;
+            List<Data.Level> list;
+            SubItemToken tok;
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables(), source);
+                    Data.LevelTables val6 = obj;
+                    vals2 = val6.pages;
+                    list1 = new List<Data.LevelTables.Page>();
+                    num2 = source.FieldNumber;
+                    do
+                    {
+                        tok = ProtoReader.StartSubItem(source);
+                        // Each element of a repeated sub-message is read into a fresh object,
+                        // because default is null. Elements are never merged with existing ones;
+                        // only the array is extended.
+                        list1.Add(Read(default(Data.LevelTables.Page), source));
+                        ProtoReader.EndSubItem(tok, source);
+                    } while (source.TryReadFieldHeader(num2));
+                    Data.LevelTables.Page[] val3 = vals2, val5;
+                    num2 = vals2 == null ? 0 : val3.Length;
+                    val5 = new Data.LevelTables.Page[num2 + list1.Count];
+                    if (num2 != 0) vals2.CopyTo(val5, 0);
+                    list1.CopyTo(val5, num2);
+                    Data.LevelTables.Page[] val7;
+                    if ((val7 = val5) != null) val6.pages = val7;
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables(), source);
+                    val6 = obj;
+                    vals3 = val6.levels;
+                    list = new List<Data.Level>();
+                    num2 = source.FieldNumber;
+                    do
+                    {
+                        tok = ProtoReader.StartSubItem(source);
+                        list.Add(Read(default(Data.Level), source));
+                        ProtoReader.EndSubItem(tok, source);
+                    } while (source.TryReadFieldHeader(num2));
+                    Data.Level[] val8 = vals3, val9;
+                    num2 = vals3 == null ? 0 : val8.Length;
+                    val9 = new Data.Level[num2 + list.Count];
+                    if (num2 != 0) vals3.CopyTo(val9, 0);
+                    list.CopyTo(val9, num2);
+                    Data.Level[] val10;
+                    if ((val10 = val9) != null) val6.levels = val10;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Writes a page number and its two strings. A page numbered zero has no field 1 on the wire.
+    /// </summary>
+    static void Write(Data.LevelTables.Page obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.LevelTables.Page)) ThrowUnexpectedSubtype(typeof(Data.LevelTables.Page), obj.GetType());
+        Int32 val;
+        if ((val = obj.num) != default(Int32))
+        {
+            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteInt32(val, dest);
+        }
+        String val1;
+        if ((val1 = obj.title) != null)
+        {
+            ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        if ((val1 = obj.comment) != null)
+        {
+            ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+    }
+    static Data.LevelTables.Page Read(Data.LevelTables.Page obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.LevelTables.Page val;
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
+                    obj.num = source.ReadInt32();
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
+                    val = obj;
+                    String val2; if ((val2 = source.ReadString()) != null) val.title = val2;
+                    break;
+                case 3:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
+                    val = obj;
+                    if ((val2 = source.ReadString()) != null) val.comment = val2;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Options has only a key, under field 100. An Options with a null key writes an empty nested
+    /// message, which still reads back as a non-null Options.
+    /// </summary>
+    static void Write(Data.Options obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.Options)) ThrowUnexpectedSubtype(typeof(Data.Options), obj.GetType());
+        String val;
+        if ((val = obj.key) != null)
+        {
+            ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
+            ProtoWriter.WriteString(val, dest);
+        }
+    }
+    static Data.Options Read(Data.Options obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Options(), source);
+                    source.SkipField();
+                    break;
+                case 100:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Options(), source);
+                    Data.Options val1 = obj;
+                    String val; if ((val = source.ReadString()) != null) val1.key = val;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.Options(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Writes Package fields 1 to 9, then 11, 12 and 100. Field 10 is neither written here nor read
+    /// by Read, so a field 10 in the data is skipped.
+    /// </summary>
+    static void Write(Data.Package obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.Package)) ThrowUnexpectedSubtype(typeof(Data.Package), obj.GetType());
+        Int32 val;
+        if ((val = obj.num) != default(Int32))
+        {
+            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteInt32(val, dest);
+        }
+        String val1;
+        if ((val1 = obj.name) != null)
+        {
+            ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        if ((val1 = obj.display) != null)
+        {
+            ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        if ((val1 = obj.description) != null)
+        {
+            ProtoWriter.WriteFieldHeader(4, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        Byte[] val2;
+        if ((val2 = obj.color) != null)
+        {
+            ProtoWriter.WriteFieldHeader(5, WireType.String, dest);
+            ProtoWriter.WriteBytes(val2, dest);
+        }
+        if ((val1 = obj.clear) != null)
+        {
+            ProtoWriter.WriteFieldHeader(6, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        if ((val1 = obj.perfect) != null)
+        {
+            ProtoWriter.WriteFieldHeader(7, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        if ((val1 = obj.iap) != null)
+        {
+            ProtoWriter.WriteFieldHeader(8, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        // count follows the same rule as width: zero is omitted and reads back as the target's
+        // existing value.
+        if ((val = obj.count) != default(Int32))
+        {
+            ProtoWriter.WriteFieldHeader(9, WireType.Varint, dest);
+            ProtoWriter.WriteInt32(val, dest);
+        }
+        Data.LevelTables val3;
+        // The level tables are a single nested message. Repeated occurrences on read merge into
+        // one LevelTables rather than forming a list.
+        if ((val3 = obj.levelTables) != null)
+        {
+            ProtoWriter.WriteFieldHeader(11, WireType.String, dest);
+            SubItemToken tok = ProtoWriter.StartSubItem(val3, dest);
+            Write(val3, dest);
+            ProtoWriter.EndSubItem(tok, dest);
+        }
+        Data.TimeAttack[] vals1;
+        if ((vals1 = obj.timeAttack) != null)
+        {
+            foreach (Data.TimeAttack val4 in vals1)
+            {
+                if (val4 == null) continue;
+                {
+                    ProtoWriter.WriteFieldHeader(12, WireType.String, dest);
+                    SubItemToken tok1 = ProtoWriter.StartSubItem(val4, dest);
+                    Write(val4, dest);
+                    ProtoWriter.EndSubItem(tok1, dest);
+                }
+            }
+        }
+        if ((val1 = obj.key) != null)
+        {
+            ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+    }
+    /// <summary>
+    /// Reads a Package. Single strings and integers take the last value seen. color bytes, time
+    /// attacks and nested level tables accumulate.
+    /// </summary>
+    static Data.Package Read(Data.Package obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.Package val4;
+            String val;
+            Byte[] val5;
+            Data.LevelTables val6;
+            SubItemToken tok;
+            Data.TimeAttack[] vals;
+            List<Data.TimeAttack> list;
+            Int32 num2;
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    obj.num = source.ReadInt32();
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val = source.ReadString()) != null) val4.name = val;
+                    break;
+                case 3:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val = source.ReadString()) != null) val4.display = val;
+                    break;
+                case 4:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val = source.ReadString()) != null) val4.description = val;
+                    break;
+                case 5:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val5 = ProtoReader.AppendBytes(obj.color, source)) != null) val4.color = val5;
+                    break;
+                case 6:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val = source.ReadString()) != null) val4.clear = val;
+                    break;
+                case 7:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val = source.ReadString()) != null) val4.perfect = val;
+                    break;
+                case 8:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val = source.ReadString()) != null) val4.iap = val;
+                    break;
+                case 9:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    obj.count = source.ReadInt32();
+                    break;
+                case 11:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    tok = ProtoReader.StartSubItem(source);
+                    // A single nested message merges into the existing instance. Passing
+                    // obj.levelTables lets its fields be updated in place, and repeated fields
+                    // inside it are appended as described for flows. Without an existing instance,
+                    // Read creates one.
+                    val6 = Read(obj.levelTables, source);
+                    ProtoReader.EndSubItem(tok, source);
+                    if (val6 != null) val4.levelTables = val6;
+                    break;
+                case 12:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    vals = val4.timeAttack;
+                    list = new List<Data.TimeAttack>();
+                    num2 = source.FieldNumber;
+                    do
+                    {
+                        tok = ProtoReader.StartSubItem(source);
+                        list.Add(Read(default(Data.TimeAttack), source));
+                        ProtoReader.EndSubItem(tok, source);
+                    } while (source.TryReadFieldHeader(num2));
+                    Data.TimeAttack[] val8 = vals, val9;
+                    num2 = vals == null ? 0 : val8.Length;
+                    val9 = new Data.TimeAttack[num2 + list.Count];
+                    if (num2 != 0) vals.CopyTo(val9, 0);
+                    list.CopyTo(val9, num2);
+                    Data.TimeAttack[] val10;
+                    if ((val10 = val9) != null) val4.timeAttack = val10;
+                    break;
+                case 100:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+                    val4 = obj;
+                    if ((val = source.ReadString()) != null) val4.key = val;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Writes an achievement entry: a count, two strings and a key.
+    /// </summary>
+    static void Write(Data.PackageAchievement obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.PackageAchievement)) ThrowUnexpectedSubtype(typeof(Data.PackageAchievement), obj.GetType());
+        Int32 val;
+        if ((val = obj.count) != default(Int32))
+        {
+            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteInt32(val, dest);
+        }
+        String val1;
+        if ((val1 = obj.clear) != null)
+        {
+            ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        if ((val1 = obj.perfect) != null)
+        {
+            ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+        if ((val1 = obj.key) != null)
+        {
+            ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
+            ProtoWriter.WriteString(val1, dest);
+        }
+    }
+    static Data.PackageAchievement Read(Data.PackageAchievement obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.PackageAchievement val;
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
+                    obj.count = source.ReadInt32();
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
+                    val = obj;
+                    String val1; if ((val1 = source.ReadString()) != null) val.clear = val1;
+                    break;
+                case 3:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
+                    val = obj;
+                    if ((val1 = source.ReadString()) != null) val.perfect = val1;
+                    break;
+                case 100:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
+                    val = obj;
+                    if ((val1 = source.ReadString()) != null) val.key = val1;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Writes full packages, trial packages, achievements and the key. Each list entry is a
+    /// separate nested message, and null entries are dropped.
+    /// </summary>
+    static void Write(Data.PackageTables obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.PackageTables)) ThrowUnexpectedSubtype(typeof(Data.PackageTables), obj.GetType());
+        Data.Package[] vals1;
+        SubItemToken tok;
+        if ((vals1 = obj.packages) != null)
+        {
+            foreach (Data.Package val1 in vals1)
+            {
+                if (val1 == null) continue;
+                {
+                    ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
+                    tok = ProtoWriter.StartSubItem(val1, dest);
+                    Write(val1, dest);
+                    ProtoWriter.EndSubItem(tok, dest);
+                }
+            }
+        }
+        // trialPackages uses the same Package type as packages. Only the field number, 2 rather
+        // than 1, tells them apart on read, so swapping the numbers would move every package into
+        // the other list.
+        if ((vals1 = obj.trialPackages) != null)
+        {
+            foreach (Data.Package val1 in vals1)
+            {
+                if (val1 == null) continue;
+                {
+                    ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
+                    tok = ProtoWriter.StartSubItem(val1, dest);
+                    Write(val1, dest);
+                    ProtoWriter.EndSubItem(tok, dest);
+                }
+            }
+        }
+        Data.PackageAchievement[] vals2;
+        if ((vals2 = obj.achievements) != null)
+        {
+            foreach (Data.PackageAchievement val2 in vals2)
+            {
+                if (val2 == null) continue;
+                {
+                    ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
+                    tok = ProtoWriter.StartSubItem(val2, dest);
+                    Write(val2, dest);
+                    ProtoWriter.EndSubItem(tok, dest);
+                }
+            }
+        }
+        String val;
+        if ((val = obj.key) != null)
+        {
+            ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
+            ProtoWriter.WriteString(val, dest);
+        }
+    }
+    /// <summary>
+    /// Reads a PackageTables. All three lists are appended to any existing arrays, and the key
+    /// takes the last value seen.
+    /// </summary>
+    static Data.PackageTables Read(Data.PackageTables obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.Package[] vals5, vals;
+            List<Data.Package> list1;
+            Int32 num2;
+            Data.PackageAchievement[] vals2;
+            List<Data.PackageAchievement> list;
+            SubItemToken tok;
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
+                    Data.PackageTables val6 = obj;
+                    vals = val6.packages;
+                    list1 = new List<Data.Package>();
+                    num2 = source.FieldNumber;
+                    do
+                    {
+                        tok = ProtoReader.StartSubItem(source);
+                        list1.Add(Read(default(Data.Package), source));
+                        ProtoReader.EndSubItem(tok, source);
+                    } while (source.TryReadFieldHeader(num2));
+                    Data.Package[] val3 = vals, val7;
+                    num2 = vals == null ? 0 : val3.Length;
+                    val7 = new Data.Package[num2 + list1.Count];
+                    if (num2 != 0) vals.CopyTo(val7, 0);
+                    list1.CopyTo(val7, num2);
+                    Data.Package[] val8;
+                    if ((val8 = val7) != null) val6.packages = val8;
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
+                    val6 = obj;
+                    vals5 = val6.trialPackages;
+                    list1 = new List<Data.Package>();
+                    num2 = source.FieldNumber;
+                    do
+                    {
+                        tok = ProtoReader.StartSubItem(source);
+                        list1.Add(Read(default(Data.Package), source));
+                        ProtoReader.EndSubItem(tok, source);
+                    } while (source.TryReadFieldHeader(num2));
+                    Data.Package[] val9 = vals5, val10;
+                    num2 = vals5 == null ? 0 : val9.Length;
+                    val10 = new Data.Package[num2 + list1.Count];
+                    if (num2 != 0) vals5.CopyTo(val10, 0);
+                    list1.CopyTo(val10, num2);
+                    Data.Package[] val11;
+                    if ((val11 = val10) != null) val6.trialPackages = val11;
+                    break;
+                case 3:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
+                    val6 = obj;
+                    vals2 = val6.achievements;
+                    list = new List<Data.PackageAchievement>();
+                    num2 = source.FieldNumber;
+                    do
+                    {
+                        tok = ProtoReader.StartSubItem(source);
+                        list.Add(Read(default(Data.PackageAchievement), source));
+                        ProtoReader.EndSubItem(tok, source);
+                    } while (source.TryReadFieldHeader(num2));
+                    Data.PackageAchievement[] val12 = vals2, val13;
+                    num2 = vals2 == null ? 0 : val12.Length;
+                    val13 = new Data.PackageAchievement[num2 + list.Count];
+                    if (num2 != 0) vals2.CopyTo(val13, 0);
+                    list.CopyTo(val13, num2);
+                    Data.PackageAchievement[] val14;
+                    if ((val14 = val13) != null) val6.achievements = val14;
+                    break;
+                case 100:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
+                    val6 = obj;
+                    String val; if ((val = source.ReadString()) != null) val6.key = val;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Root is the top of the tree: options under field 1 and package tables under field 2, both
+    /// nested.
+    /// </summary>
+    static void Write(Data.Root obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.Root)) ThrowUnexpectedSubtype(typeof(Data.Root), obj.GetType());
+        Data.Options val2;
+        if ((val2 = obj.options) != null)
+        {
+            ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
+            SubItemToken tok = ProtoWriter.StartSubItem(val2, dest);
+            Write(val2, dest);
+            ProtoWriter.EndSubItem(tok, dest);
+        }
+        Data.PackageTables val3;
+        if ((val3 = obj.packageTables) != null)
+        {
+            ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
+            SubItemToken tok1 = ProtoWriter.StartSubItem(val3, dest);
+            Write(val3, dest);
+            ProtoWriter.EndSubItem(tok1, dest);
+        }
+    }
+    /// <summary>
+    /// Reads a Root. Each nested message merges into any instance the target already holds.
+    /// </summary>
+    static Data.Root Read(Data.Root obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.Root val1;
+            Data.Options val2;
+            SubItemToken tok;
+            Data.PackageTables val;
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), source);
+                    val1 = obj;
+                    tok = ProtoReader.StartSubItem(source);
+                    // Passing the existing options lets a repeated field 1 update one Options
+                    // instead of replacing it.
+                    val2 = Read(obj.options, source);
+                    ProtoReader.EndSubItem(tok, source);
+                    if (val2 != null) val1.options = val2;
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), source);
+                    val1 = obj;
+                    tok = ProtoReader.StartSubItem(source);
+                    val = Read(obj.packageTables, source);
+                    ProtoReader.EndSubItem(tok, source);
+                    if (val != null) val1.packageTables = val;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), source);
+        return obj;
+    }
+
+
+    /// <summary>
+    /// Writes a timed challenge. time is omitted when zero, like the other Int32 fields.
+    /// </summary>
+    static void Write(Data.TimeAttack obj, ProtoWriter dest)
+    {
+        if (obj.GetType() != typeof(Data.TimeAttack)) ThrowUnexpectedSubtype(typeof(Data.TimeAttack), obj.GetType());
+        String val;
+        if ((val = obj.name) != null)
+        {
+            ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
+            ProtoWriter.WriteString(val, dest);
+        }
+        if ((val = obj.title) != null)
+        {
+            ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
+            ProtoWriter.WriteString(val, dest);
+        }
+        Int32 val1;
+        if ((val1 = obj.time) != default(Int32))
+        {
+            ProtoWriter.WriteFieldHeader(3, WireType.Varint, dest);
+            ProtoWriter.WriteInt32(val1, dest);
+        }
+        if ((val = obj.key) != null)
+        {
+            ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
+            ProtoWriter.WriteString(val, dest);
+        }
+    }
+    static Data.TimeAttack Read(Data.TimeAttack obj, ProtoReader source)
+    {
+        Int32 num;
+        while ((num = source.ReadFieldHeader()) > 0)
+        {
+            Data.TimeAttack val;
+            switch (num)
+            {
+                default:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
+                    source.SkipField();
+                    break;
+                case 1:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
+                    val = obj;
+                    String val1; if ((val1 = source.ReadString()) != null) val.name = val1;
+                    break;
+                case 2:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
+                    val = obj;
+                    if ((val1 = source.ReadString()) != null) val.title = val1;
+                    break;
+                case 3:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
+                    obj.time = source.ReadInt32();
+                    break;
+                case 100:
+                    if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
+                    val = obj;
+                    if ((val1 = source.ReadString()) != null) val.key = val1;
+                    break;
+            }
+        }
+        if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
+        return obj;
+    }
+
+    /// <summary>
+    /// Returns -1 for a type not in knownTypes, which tells the base model this type is not handled
+    /// here.
+    /// </summary>
+    protected override int GetKeyImpl(Type type)
+    {
+        return Array.IndexOf(knownTypes, type);
+    }
+
+    /// <summary>
+    /// key comes from GetKeyImpl and selects the overload. value is cast to the matching type, so a
+    /// key that does not match value's type throws InvalidCastException. A key outside 0 to 8
+    /// writes nothing.
+    /// </summary>
+    protected override void Serialize(int key, object value, ProtoWriter dest)
+    {
+        switch (key)
+        {
+            case 0:
+                Write((Data.Level)value, dest);
+                return;
+            case 1:
+                Write((Data.LevelTables)value, dest);
+                return;
+            case 2:
+                Write((Data.LevelTables.Page)value, dest);
+                return;
+            case 3:
+                Write((Data.Options)value, dest);
+                return;
+            case 4:
+                Write((Data.Package)value, dest);
+                return;
+            case 5:
+                Write((Data.PackageAchievement)value, dest);
+                return;
+            case 6:
+                Write((Data.PackageTables)value, dest);
+                return;
+            case 7:
+                Write((Data.Root)value, dest);
+                return;
+            case 8:
+                Write((Data.TimeAttack)value, dest);
+                return;
+        }
+    }
+
+    /// <summary>
+    /// value is the instance to merge into, or null to create a new one. Each Read returns the
+    /// instance it filled.
+    /// </summary>
+    protected override object Deserialize(int key, object value, ProtoReader source)
+    {
+        switch (key)
+        {
+            case 0:
+                return Read((Data.Level)value, source);
+            case 1:
+                return Read((Data.LevelTables)value, source);
+            case 2:
+                return Read((Data.LevelTables.Page)value, source);
+            case 3:
+                return Read((Data.Options)value, source);
+            case 4:
+                return Read((Data.Package)value, source);
+            case 5:
+                return Read((Data.PackageAchievement)value, source);
+            case 6:
+                return Read((Data.PackageTables)value, source);
+            case 7:
+                return Read((Data.Root)value, source);
+            case 8:
+                return Read((Data.TimeAttack)value, source);
+            // A key outside 0 to 8 yields null instead of an object.
+            default:
+                return null;
+        }
+    }
+}
