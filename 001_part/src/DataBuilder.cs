@@ -48,12 +48,12 @@ public sealed class DataBuilder : TypeModel
         {
             // Int32 goes out as a plain varint. A negative value takes ten bytes on the wire,
             // while small positive values take one or two.
-            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
             ProtoWriter.WriteInt32(val, dest);
         }
         if ((val = obj.height) != default(Int32))
         {
-            ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
             ProtoWriter.WriteInt32(val, dest);
         }
         Byte[][] vals1;
@@ -321,7 +321,7 @@ public sealed class DataBuilder : TypeModel
         Int32 val;
         if ((val = obj.num) != default(Int32))
         {
-            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
             ProtoWriter.WriteInt32(val, dest);
         }
         String val1;
@@ -417,7 +417,7 @@ public sealed class DataBuilder : TypeModel
         Int32 val;
         if ((val = obj.num) != default(Int32))
         {
-            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
             ProtoWriter.WriteInt32(val, dest);
         }
         String val1;
@@ -461,7 +461,7 @@ public sealed class DataBuilder : TypeModel
         // existing value.
         if ((val = obj.count) != default(Int32))
         {
-            ProtoWriter.WriteFieldHeader(9, WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(9, WireType.Variant, dest);
             ProtoWriter.WriteInt32(val, dest);
         }
         Data.LevelTables val3;
@@ -613,7 +613,7 @@ public sealed class DataBuilder : TypeModel
         Int32 val;
         if ((val = obj.count) != default(Int32))
         {
-            ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
             ProtoWriter.WriteInt32(val, dest);
         }
         String val1;
@@ -910,7 +910,7 @@ public sealed class DataBuilder : TypeModel
         Int32 val1;
         if ((val1 = obj.time) != default(Int32))
         {
-            ProtoWriter.WriteFieldHeader(3, WireType.Varint, dest);
+            ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
             ProtoWriter.WriteInt32(val1, dest);
         }
         if ((val = obj.key) != null)

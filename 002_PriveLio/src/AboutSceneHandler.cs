@@ -1,11 +1,6 @@
-using eDriven.Core.Managers;
-using eDriven.Gui.Components;
-using eDriven.Gui.Editor;
 using UnityEngine;
 using System;
 using System.Text;
-using LitJson;
-using eDriven.Core.Events;
 using PriveLio;
 using PriveLio.Store;
 

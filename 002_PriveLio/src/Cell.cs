@@ -17,6 +17,7 @@ public class Cell : MonoBehaviour
 		BLOCK,
 		BEND,
 		CROSS,
+		End,
 	}
 	public eType type = eType.NORMAL;
 	[System.NonSerialized]

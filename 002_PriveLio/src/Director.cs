@@ -1,4 +1,3 @@
-using eDriven.Core.Events;
 using Holoville.HOTween;
 using System;
 using UnityEngine;

@@ -99,7 +99,7 @@ public class LeaderboardList : GridContainer<ILeaderboard>
             // Relies on the "count" child name set in LayoutLeaderboardItem.
             UISysFontLabel total = entry.view.transform.Find("count").GetComponent<UISysFontLabel>();
             lb.range = new Range(1, 1);
-            lb.timeScope = PriveLio.AllTime;
+            lb.timeScope = TimeScope.AllTime;
             lb.LoadScores(success =>
             {
                 total.text = string.Format(Locale.GetString("totalNplayers"), lb.maxRange);

@@ -162,7 +162,7 @@ public class LevelSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			listPageComment.Add( comment );
 		}
 		// Reopens on the page saved for this package.
-		scrollView.SetScrollIndex (DataContainer<Data.Root>.Data.currentPackage.Record.page, 0f);
+		scrollView.SetScrollIndex (DataContainer<Data.Root>.Data.currentPackage.record.page, 0f);
 		RefreshScrollPage (scrollView);
 	}
 	 
@@ -215,9 +215,9 @@ public class LevelSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		RefreshScrollPage (scrollView);
 		int index = scrollView.GetScrollIndex();
 		// Writes the record only when the page actually changed.
-		if (index != DataContainer<Root>.Data.currentPackage.Record.page )
+		if (index != DataContainer<Root>.Data.currentPackage.record.page )
 		{
-			DataContainer<Root>.Data.currentPackage.Record.page = index;
+			DataContainer<Root>.Data.currentPackage.record.page = index;
 			DataContainer<Root>.Data.currentPackage.SaveContext ();
 		}
 	}

@@ -100,13 +100,13 @@ public class PuzzleData
 
 			var index = IndexOf(cell);
 			if(index < 0) return index;
-			if(Data.Cell.Type.End != cell.type && null != prevCell)
+			if(Cell.eType.End != cell.type && null != prevCell)
 			{
 
 				if(prevCell.listStartHole.IndexOf(startHole) < 0)
 					return -1;
-				if(!(Data.Cell.Type.End != prevCell.type
-				   && (0 >= index || Data.Cell.Type.End != this[index - 1].type)
+				if(!(Cell.eType.End != prevCell.type
+				   && (0 >= index || Cell.eType.End != this[index - 1].type)
 				   && (0 >= index || prevCell == this[index - 1])))
 				{
 					index = index + 1;

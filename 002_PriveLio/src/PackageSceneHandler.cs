@@ -89,7 +89,7 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			cntLevel++;
 		}
 
-		scrollView.SetScrollIndex (DataContainer<Data.Root>.Data.packageTables.Record.page, 0f);
+		scrollView.SetScrollIndex (DataContainer<Data.Root>.Data.packageTables.record.page, 0f);
 				
 		// pos is now 2 below the last widget, so the More button ends up 1.5 below it.
 		IsMorePackageView(pos);
@@ -201,9 +201,9 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		int index = scrollView.GetScrollIndex();
 		
 		// Saves the page only when it changed.
-		if (index != DataContainer<Data.Root>.Data.packageTables.Record.page)
+		if (index != DataContainer<Data.Root>.Data.packageTables.record.page)
 		{
-			DataContainer<Data.Root>.Data.packageTables.Record.page = index;
+			DataContainer<Data.Root>.Data.packageTables.record.page = index;
 			DataContainer<Data.Root>.Data.packageTables.SaveContext ();
 		}
 	}

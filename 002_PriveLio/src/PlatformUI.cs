@@ -336,7 +336,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 				alltime.color = new Color32(0x53, 0x53, 0x53, 0xff);
 				break;
 				
-			case TimeScope.ThisWeek :
+			case TimeScope.Week :
 				week.color = new Color32(0x47, 0x7a, 0x15, 0xff);
 				today.color = new Color32(0x53, 0x53, 0x53, 0xff);
 				alltime.color = new Color32(0x53, 0x53, 0x53, 0xff);								
@@ -569,7 +569,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 			alltime.fillCenter = false;
 			break;
 			
-		case TimeScope.ThisWeek :
+		case TimeScope.Week :
 			today.fillCenter = false;
 			week.fillCenter = true;
 			alltime.fillCenter = false;								

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using Data;
 
 public class PuzzleCtrl : MonoBehaviour
 {
@@ -616,7 +617,7 @@ private void _GenerateCell(GameObject obj, Point point)
         // redrawn in full.
         if (index >= 0)
         {
-            currentPath.InvalidatePath(enableBg: false, startIndex: index);
+            currentPath.InvalidatePath(show: false, index: index);
             pathIndexMap.Clear();
             for (int i = index; i < currentPath.Count; i++)
             {
@@ -633,7 +634,7 @@ private void _GenerateCell(GameObject obj, Point point)
 
             foreach (var iter in pathIndexMap)
             {
-                iter.Key.InvalidatePath(enableBg: true, startIndex: 0);
+                iter.Key.InvalidatePath(show: true, index: 0);
             }
             currentPath.Trim(index, null);
         }
@@ -676,7 +677,7 @@ private void _GenerateCell(GameObject obj, Point point)
 
         foreach (var iter in pathIndexMap)
         {
-            iter.Key.InvalidatePath(enableBg: false, startIndex: iter.Value);
+            iter.Key.InvalidatePath(show: false, index: iter.Value);
         }
 
         currentPath.InvalidatePath(true, 0);

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using Data;
 using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
-using Holoville.HOTween.Core;
 using PriveLio;
 using PriveLio.Store;
 

@@ -52,7 +52,7 @@ public static class ShopItemExtentions
     public static void Import(this PriveLio.ShopItem item, ref XmlDocument doc, ref XmlNode elm)
     {
         item.id = elm.Attributes["id"].InnerText;
-        item.type = StringEnumConversion.Convert<PriveLio.ItemType>(elm.Attributes["type"].InnerText);
+        item.type = StringEnumConversion.Convert<PriveLio.ShopItem.Type>(elm.Attributes["type"].InnerText);
         item.consumable = elm.Attributes["consumable"].InnerText.ToBoolean();
 
         XmlNode nameNode = elm["name"];

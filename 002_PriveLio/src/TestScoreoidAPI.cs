@@ -45,9 +45,9 @@ public class TestScoreoidAPI : MonoBehaviour {
 
 				var board = Social.CreateLeaderboard();
 				board.id = "3";
-				board.userScope = UserScope.GlobalUser;
+				board.userScope = UserScope.Global;
 				board.range = new Range(1, 1000);
-				board.timeScope = PriveLio.AllTime;
+				board.timeScope = TimeScope.AllTime;
 				board.LoadScores(success => { if( success ) { Debug.Log(board.scores.Length); }} );
 			}
 			else{

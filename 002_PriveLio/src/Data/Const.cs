@@ -12,6 +12,7 @@ namespace Data {
 	
 		//product
 		public static string iapAllPackages = "all_packages";
+		public static string iapAdFree = "AdFree";
 		
 		/// <summary>
 		/// Order is fixed by the index comments, so add colours only at the end to keep existing

@@ -220,7 +220,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 			lb.id = leaderboardID;
 			lb.userScope = UserScope.Global;
 			lb.range = new Range(1, 25);
-			lb.timeScope = PriveLio.AllTime;
+			lb.timeScope = TimeScope.AllTime;
 			
 			InternalLoadScores(lb, delegate(bool success) {
 				if(success)	{
@@ -355,17 +355,17 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 			String end_date = null;
 			DateTime time = DateTime.UtcNow;
 			switch(current.timeScope)	{
-			case PriveLio.Today:
+			case TimeScope.Today:
 				start_date = time.ToString("yyyy-MM-dd");
 				end_date = time.ToString("yyyy-MM-dd");
 				break;
-			case PriveLio.Week:
+			case TimeScope.Week:
 				end_date = time.ToString("yyyy-MM-dd");
 				TimeSpan timespan = new TimeSpan(7, 0, 0, 0);
 				time = time.Subtract(timespan);
 				start_date = time.ToString("yyyy-MM-dd");				
 				break;
-			case PriveLio.AllTime:
+			case TimeScope.AllTime:
 				break;
 			}
 

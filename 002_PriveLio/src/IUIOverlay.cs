@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Overlay handler (top menus); on enter it gets the camera of the screen it is shown over.
+/// </summary>
+public interface IUIOverlay {
+	void OnEnterUIOveray(Camera camera);
+	void OnLeaveUIOveray();
+}

@@ -1,0 +1,9 @@
+namespace PriveLio {
+	/// <summary>
+	/// Languages of the texts and store prices.
+	/// </summary>
+	public enum LocaleType {
+		EN,
+		KR,
+	}
+}

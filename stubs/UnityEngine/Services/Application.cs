@@ -1,0 +1,46 @@
+// Stand-in for Unity's Application, RuntimePlatform and NetworkReachability (the engine is not available here).
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		internal static LogCallback logCallback;
+
+		// Unity keeps one log callback at a time
+		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
+
+		public static RuntimePlatform platform =>
+			RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
+			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+
+		public static bool isEditor => false;
+
+		// PRIVELIO_DATA, else a folder under the user's local application data; created on use
+		public static string persistentDataPath {
+			get {
+				string p = Environment.GetEnvironmentVariable("PRIVELIO_DATA");
+				if (string.IsNullOrEmpty(p))
+					p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "PriveLio");
+				p = Path.GetFullPath(p);
+				Directory.CreateDirectory(p);
+				return p;
+			}
+		}
+
+		public static NetworkReachability internetReachability =>
+			Environment.GetEnvironmentVariable("PRIVELIO_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+
+		// the device would open the browser; here the URL is logged
+		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+
+		public static void Quit() { EngineHost.QuitRequested = true; }
+	}
+}
