@@ -110,6 +110,7 @@ namespace PriveLioPlayer {
 		/// </summary>
 		static void BuildPlatformUI(Part p){
 			p.root.layer = UiLayer;
+			p.Add<UIPanel>(p.root);
 			var ui = p.Add<PlatformUI>(p.root);
 			p.cam = p.Add<Camera>(p.Child("Camera"));
 			p.cam.gameObject.layer = UiLayer;
@@ -157,6 +158,10 @@ namespace PriveLioPlayer {
 			p.Add<UISysFontLabel>(p.Child("storeRoot/store_Popup/desc"));
 			Msg(p, "storeRoot/store_Popup/close", "OnCloseStorePopup");
 			ui.btnRestore = Msg(p, "storeRoot/btnRestore", "OnRestoreAllPurchases");
+			// The coin balance shows only while the store sells coins.
+			ui.coinInventory = p.Child("storeRoot/coinInventory");
+			ui.store_inventoryMoney = p.Add<UILabel>(p.Child("store_inventoryMoney", ui.coinInventory));
+			ui.store_inventoryMoneyIcon = p.Add<UISprite>(p.Child("store_inventoryMoneyIcon", ui.coinInventory));
 
 			ui.MessageBlock = p.Child("MessageBlock");
 			p.Add<UISprite>(ui.MessageBlock);
@@ -166,6 +171,7 @@ namespace PriveLioPlayer {
 			lb.popupLBroot = p.Child("popupLB");
 			lb.scrollRoot = p.Child("popupLB/scrollRoot");
 			lb.myScoreRoot = p.Child("popupLB/myScoreRoot");
+			lb.myScoreRoot.transform.localPosition = new Vector3(0, -1000, 0);
 			lb.batteryRoot = p.Child("popupLB/battery");
 			for (int i = 1; i <= 5; i++) p.Add<UISprite>(p.Child("popupLB/battery/" + i));
 			lb.batteryTime = p.Add<UILabel>(p.Child("popupLB/battery/time"));

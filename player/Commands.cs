@@ -15,7 +15,7 @@ namespace PriveLioPlayer {
 		const float Dt = 1f / 60f;
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 		static readonly Type[] shown = { typeof(tk2dTextMesh), typeof(tk2dSprite), typeof(tk2dBaseSprite), typeof(UISysFontLabel),
-			typeof(UILabel), typeof(UISprite), typeof(UISlicedSprite), typeof(UIFilledSprite) };
+			typeof(UILabel), typeof(UISprite), typeof(UISlicedSprite), typeof(UIFilledSprite), typeof(PlaneMeshObject) };
 
 		class Section { public string name; public GameObject go; public Camera cam; }
 
@@ -101,6 +101,8 @@ namespace PriveLioPlayer {
 			Console.WriteLine("popup: " + Names(secs, SceneBuilder.Popups));
 			Console.WriteLine("overlays: " + Names(secs, SceneBuilder.Overlays));
 			if (DeviceDialog.IsOpen) Console.WriteLine("dialog: " + DeviceDialog.Current);
+			// the developer screen's on-device log line
+			if (DebugStreamer.message != null) Console.WriteLine("debug: " + DebugStreamer.message.TrimEnd());
 			var all = shown.SelectMany(t => Resources.FindObjectsOfTypeAll(t).OfType<Component>()).Distinct().ToList();
 			for (int i = secs.Count - 1; i >= 0; i--){
 				var s = secs[i];
@@ -136,9 +138,12 @@ namespace PriveLioPlayer {
 			else if (c is UISysFontLabel){ var t = (UISysFontLabel)c; text = t.text; color = t.color; scale = 1; }
 			else if (c is UILabel){ var t = (UILabel)c; text = t.text; color = t.color; scale = 1; }
 			else if (c is UISprite){ var t = (UISprite)c; sprite = t.spriteName; color = t.color; scale = 1; }
+			else if (c is PlaneMeshObject){ sprite = "plane"; color = ((PlaneMeshObject)c).color; }
 			string s = text != null ? "\"" + text.Replace("\n", "\\n") + "\"" : "[" + sprite + "]";
 			if (color != Color.white) s += " " + ColorName(color);
 			if (Math.Abs(scale - 1) > 0.001f) s += " x" + scale.ToString("0.##", Inv);
+			var filled = c as UIFilledSprite;
+			if (filled != null && filled.fillAmount < 1) s += " fill " + filled.fillAmount.ToString("0.##", Inv);
 			return s;
 		}
 
@@ -157,12 +162,15 @@ namespace PriveLioPlayer {
 			return parent == null || parent.gameObject == top ? Alias(go) : Alias(parent.gameObject) + "/" + Alias(go);
 		}
 
-		/// <summary>Level widgets are Level_N (the number shown), package widgets Package_NAME.</summary>
+		/// <summary>Level widgets are Level_N (the number shown), package widgets Package_NAME, store rows the item id.</summary>
 		static string Alias(GameObject go){
 			var stage = go.GetComponent<StageWidgetHandler>();
 			if (stage != null && stage.data != null) return "Level_" + (stage.data.num + 1);
 			var package = go.GetComponent<PackageWidgetHandler>();
 			if (package != null && package.data != null) return "Package_" + package.data.name;
+			// The store's rows "NNN:id" (PlatformUI's shop and inventory lists) go by the item id.
+			int colon = go.name.IndexOf(':');
+			if (colon > 0 && go.transform.parent != null && go.transform.parent.GetComponent<UIGrid>() != null) return go.name.Substring(colon + 1);
 			return go.name;
 		}
 

@@ -39,6 +39,8 @@ namespace PriveLioPlayer {
 			p.Text("TextMorePackages", null, p.Child("scroll/MorePackages"));
 			Banner(p);
 			Finish(p);
+			// The More button sits under the last package (the handler places it there) and scrolls with the list.
+			p.Child("scroll/MorePackages").transform.parent = p.Child("scrollView/itemRoot").transform;
 
 			p = Scene("LevelScene", typeof(LevelSceneHandler));
 			Place(p, "stageName", 0, 9.5f);
@@ -164,7 +166,7 @@ namespace PriveLioPlayer {
 			Live("DataMigration", q => q.Add<DataMigration>(q.root));
 			Live("StoreProcessHandler", q => {
 				q.Add<StoreProcessHandler>(q.root).MessageBlock = q.Child("MessageBlock");
-				q.Add<UISprite>(q.Child("MessageBlock"));
+				q.Add<UISprite>(q.Child("MessageBlock")).color = Color.clear;
 				q.Add<UISysFontLabel>(q.Child("MessageBlock/msg"));
 			});
 			Live("Director", q => q.Add<Director>(q.root).buttonPressSound = Clip("button_press"));

@@ -119,7 +119,7 @@ public class AchievementList :  GridContainer<IAchievementDescription> {
 					// percentCompleted is read as a 0..1 fraction here: 0.25 fills a quarter of
 					// the icon and shows "25%".
 					icon.fillAmount = (float)ach.percentCompleted;
-					pcent.text = ( (float)ach.percentCompleted * 100 ) + "%";
+					pcent.text = ( (float)ach.percentCompleted * 100 ).ToString("G7") + "%";
 					pcent.color = new Color32( 245, 131, 35, 255 );
 				}
 			}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Tints the button's sprite with downColor while pressed and upColor when released.
+/// Tints the button's sprite with downColor while pressed and upColor otherwise.
 /// </summary>
 public class ColorButton : MonoBehaviour {
 	public Color upColor = Color.white;
@@ -11,6 +11,7 @@ public class ColorButton : MonoBehaviour {
 		tk2dButton button = GetComponent<tk2dButton>();
 		button.ButtonDownEvent += OnMsgButtonDown;
 		button.ButtonUpEvent += OnMsgButtonUp;
+		OnMsgButtonUp(button);
 	}
 
 	void OnMsgButtonDown(tk2dButton button){

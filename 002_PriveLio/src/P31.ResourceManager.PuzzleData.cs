@@ -86,9 +86,9 @@ public class PuzzleData
 		}
 
 		/// <summary>
-		/// Returns -1 unless this path belongs to its start hole. The touched cell itself is cut
-		/// only when the drag comes back from its own predecessor and no End cell is involved;
-		/// otherwise the cut starts one past it.
+		/// Returns -1 unless this path belongs to its start hole. A normal cell is cut where it is
+		/// touched; a special cell is crossed freely unless the drag comes along the path, and is
+		/// cut only when it comes from its own predecessor, otherwise one past it.
 		/// </summary>
 		public int GetCutIndex(Cell cell, Cell prevCell)
 		{
@@ -100,7 +100,7 @@ public class PuzzleData
 
 			var index = IndexOf(cell);
 			if(index < 0) return index;
-			if(Cell.eType.End != cell.type && null != prevCell)
+			if(Cell.eType.NORMAL != cell.type && null != prevCell)
 			{
 
 				if(prevCell.listStartHole.IndexOf(startHole) < 0)

@@ -20,7 +20,7 @@ public class TestScoreoidAPI : MonoBehaviour {
 					for( int j = 0; j < scoresPerUser; ++j){
 						// Range(0,100) modulo the board count picks a board; it assumes
 						// Platform.leaderboards is non-empty.
-						API.createScore( name, Platform.leaderboards[UnityEngine.Random.Range(0, 100) % Platform.leaderboards.Count].id, UnityEngine.Random.Range(100, 100000), SystemInfo.operatingSystem, null );
+						API.createScore( name, (UnityEngine.Random.Range(0, 100) % Platform.leaderboards.Count).ToString(), UnityEngine.Random.Range(100, 100000), SystemInfo.operatingSystem, null );
 					}
 				}
 			});

@@ -10,11 +10,11 @@ public class UIGrid : MonoBehaviour {
 	public float cellHeight;
 	public bool sorted;
 
-	// Left to right or top down from the grid's origin, by name when sorted.
+	// Left to right or top down from the grid's origin, by name when sorted; children hidden themselves are skipped.
 	public void Reposition(){
 		var list = new List<Transform>();
 		foreach (Transform child in transform)
-			if (child.gameObject.active) list.Add(child);
+			if (child.gameObject.activeSelf) list.Add(child);
 		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		for (int i = 0; i < list.Count; i++) {
 			float z = list[i].localPosition.z;

@@ -54,22 +54,39 @@ namespace UnityEngine.SocialPlatforms.Scoreoid {
 			if (callback != null) callback(p == null ? null : Copy(p));
 		}
 
+		// the game's client sends the device id as the game encodes it (PriveLio.NativeInterface, which this assembly cannot name)
+		static string DeviceId(){
+			return (string)Type.GetType("PriveLio.NativeInterface, PriveLio", true).GetMethod("DeviceUniqueIdentifier").Invoke(null, null);
+		}
+
 		// the device's id goes with the new player; its shown name starts as the username (Base64 of UTF-16, as the game writes it)
 		public static void createPlayer(string username, string platform, string achievements, Action<bool> callback){
 			bool ok = !string.IsNullOrEmpty(username) && Find("username", username) == null;
 			if (ok) {
 				Data.players.Add(new Dictionary<string, string> {
 					{ "username", username }, { "first_name", Convert.ToBase64String(Encoding.Unicode.GetBytes(username)) },
-					{ "unique_id", SystemInfo.deviceUniqueIdentifier }, { "platform", platform }, { "achievements", achievements }, { "created", Now() } });
+					{ "unique_id", DeviceId() }, { "platform", platform }, { "achievements", achievements }, { "created", Now() } });
 				Save();
 			}
 			if (callback != null) callback(ok);
 		}
 
+		// answered on the next frame, as over the network (the game shows "loading" until then)
 		public static void updatePlayerField(string username, string field, string value, Action<bool> callback){
 			var p = Find("username", username);
 			if (p != null) { p[field] = value; Save(); }
-			if (callback != null) callback(p != null);
+			if (callback == null) return;
+			var reply = new GameObject("_ScoreoidReply");
+			reply.AddComponent<Reply>().StartCoroutine(Later(reply, () => callback(p != null)));
+		}
+
+		class Reply : MonoBehaviour {
+		}
+
+		static IEnumerator Later(GameObject reply, Action answer){
+			yield return null;
+			Object.Destroy(reply);
+			answer();
 		}
 
 		public static void createScore(string username, string difficulty, long score, string platform, Action<bool> callback){

@@ -27,7 +27,8 @@ public static class DeviceDialog {
 	public static bool Answer(string text){
 		if (queue.Count == 0) return false;
 		var box = queue.Dequeue();
-		box.answer(text);
+		// the answer reaches the game as a message: an exception in it is logged, as Unity does
+		try { box.answer(text); } catch (Exception e) { UnityEngine.Debug.LogException(e); }
 		if (queue.Count > 0) UnityEngine.Debug.Log(queue.Peek().text);
 		return true;
 	}

@@ -31,10 +31,10 @@ public class tk2dButton : MonoBehaviour {
 			StartCoroutine(coHandleButtonPress(-1));
 	}
 
-	// Down now, up and the message in the next frame (a tap).
+	// Down now, up and the message once the touch is released (at the earliest the next frame).
 	public IEnumerator coHandleButtonPress(int fingerId){
 		if (ButtonDownEvent != null) ButtonDownEvent(this);
-		yield return null;
+		do yield return null; while (Input.GetMouseButton(0));
 		if (ButtonUpEvent != null) ButtonUpEvent(this);
 		if (targetObject != null && !string.IsNullOrEmpty(messageName)) targetObject.SendMessage(messageName, gameObject);
 	}

@@ -63,24 +63,9 @@ namespace PriveLio
 		public static void InitSocialPlatform(bool loadWallet, Action<bool> callback)
 		{
 			SocialPlatforms.platformID = Info.socialPlatform;
-			switch (Info.socialPlatform)
-			{
-				case SocialPlatforms.PlatformID.PlayerPrefs:
-					Social.Active = PPrefs.PPrefsSocialPlatform.Instance;
-					break;
-				case SocialPlatforms.PlatformID.Scoreoid:
-					Social.Active = ScoreoidSocialPlatform.Instance;
-					break;
-				default:
-					Debug.LogError("Platform : " + Info.socialPlatform + " is not supported on this build");
-					SafeCallback(callback, false);
-					return;
-			}
-
 			if (loadWallet)
 				Wallet.instance = WalletInstance.Create();
-
-			Social.Active.Authenticate(Social.localUser, (bool success) =>
+			Action<bool> done = (bool success) =>
 			{
 				Debug.Log("Platform : " + Info.socialPlatform + " authenticated : " + success);
 				if (!loadWallet)
@@ -94,7 +79,22 @@ namespace PriveLio
 						Debug.LogError("Platform : Wallet loading failed");
 					SafeCallback(callback, success);
 				});
-			});
+			};
+			switch (Info.socialPlatform)
+			{
+				case SocialPlatforms.PlatformID.PlayerPrefs:
+					Social.Active = PPrefs.PPrefsSocialPlatform.Instance;
+					break;
+				case SocialPlatforms.PlatformID.Scoreoid:
+					Social.Active = ScoreoidSocialPlatform.Instance;
+					break;
+				default:
+					// Facebook, GameCenter, GameCircle: not in this build; the local wallet still loads
+					Debug.LogError("Platform : " + Info.socialPlatform + " is not supported on this build");
+					done(false);
+					return;
+			}
+			Social.Active.Authenticate(Social.localUser, done);
 		}
 
 		/// title, message, ok, cancel 은 문자열 ID. cancel 이 null 이면 확인 버튼만.

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 	public class AudioClip : Object { }
 
-	// a played sound is logged as "[Sound] clip name"
+	// a played sound is logged as "[Sound] clip name", with its volume when not 1
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -31,7 +31,7 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 		public void PlayOneShot(AudioClip clip, float volumeScale) {
 			if (clip is null) Debug.LogError("PlayOneShot was called with a null AudioClip.");
-			else Debug.Log("[Sound] " + clip.name);
+			else Debug.Log("[Sound] " + clip.name + (volume * volumeScale != 1f ? " (volume " + (volume * volumeScale).ToString(System.Globalization.CultureInfo.InvariantCulture) + ")" : ""));
 		}
 	}
 }

@@ -21,9 +21,13 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		// a request with data is a POST, as in Unity
+		// setting PRIVELIO_WWW_BASE: when set, requests go there instead of the URL's own host (path and query kept)
+		public static string BaseUrl = Environment.GetEnvironmentVariable("PRIVELIO_WWW_BASE");
+
 		public WWW(string url, byte[] postData, Hashtable headers) {
 			this.url = url;
-			var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+			string to = string.IsNullOrEmpty(BaseUrl) ? url : BaseUrl.TrimEnd('/') + new Uri(url).PathAndQuery;
+			var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, to);
 			if (postData != null) {
 				req.Content = new ByteArrayContent(postData);
 				req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");

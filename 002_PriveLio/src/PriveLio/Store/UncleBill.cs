@@ -28,10 +28,20 @@ namespace PriveLio.Store
 			});
 		}
 
-		/// 복원할 비소모품의 priceID 들
+		/// 스토어가 알려 준 비소모품 중 지갑에 없는 것을 되돌리고 저장한 뒤 priceID 들을 넘깁니다.
 		public static void RestoreAllPurchases(Action<string[]> callback)
 		{
-			BillingStore.Restore(callback);
+			BillingStore.Restore((string[] priceIDs) =>
+			{
+				foreach (string priceID in priceIDs)
+				{
+					ShopItem item = Platform.Info.GetShopItemByPriceID(priceID);
+					if (item != null && !item.consumable && Wallet.GetItemCount(item.rewards[0].itemId) <= 0)
+						Wallet.Gain(item);
+				}
+				Wallet.Save();
+				Platform.SafeCallback(callback, priceIDs);
+			});
 		}
 
 		/// 스토어에서 keyword 로 만든 회사의 앱을 찾습니다.

@@ -1,0 +1,85 @@
+using UnityEngine;
+using Xunit;
+
+namespace PriveLio.Tests
+{
+	/// Parts nothing in the game calls, kept to their rules, in this process.
+	[Collection("Game in process")]
+	public class UnusedPartsTests
+	{
+		static Camera Cam(){
+			var go = new GameObject("RateCam");
+			var cam = go.AddComponent<Camera>();
+			cam.orthographicSize = 5;
+			return cam;
+		}
+
+		[Fact]
+		public void OrthographicSizeGrowsOnlyOnNarrowerScreensFromItsStartSize(){
+			var cam = Cam();
+			cam.aspect = 1;
+			var rate = cam.gameObject.AddComponent<RateCameraOrthgraphicSize>();
+			rate.UpdateResolution(3, 2);
+			rate.UpdateResolution(3, 2);
+			Assert.Equal(7.5f, cam.orthographicSize, 4);
+			cam.aspect = 2;
+			rate.UpdateResolution(3, 2);
+			Assert.Equal(7.5f, cam.orthographicSize, 4);
+			Object.DestroyImmediate(cam.gameObject);
+		}
+
+		[Fact]
+		public void ViewportGetsMarginsOnTheLongSideAndNarrowsAgainEachCall(){
+			Screen.width = 480;
+			Screen.height = 800;
+			var cam = Cam();
+			var rate = cam.gameObject.AddComponent<RateCameraViewPortRect>();
+			rate.UpdateResolution(3, 5);
+			Assert.Equal(new Rect(0, 0, 1, 1), cam.rect);
+			rate.UpdateResolution(16, 9);
+			Assert.Equal(0.33125f, cam.rect.y, 4);
+			Assert.Equal(0.3375f, cam.rect.height, 4);
+			cam.rect = new Rect(0, 0, 1, 1);
+			rate.UpdateResolution(9, 16);
+			rate.UpdateResolution(9, 16);
+			Assert.Equal(0.03125f + 0.03125f * 0.9375f, cam.rect.x, 4);
+			Assert.Equal(0.9375f * 0.9375f, cam.rect.width, 4);
+			Assert.Equal(1f, cam.rect.height, 4);
+			Object.DestroyImmediate(cam.gameObject);
+		}
+
+		[Fact]
+		public void CircularQueueDropsTheOldestAndPopsTheNewest(){
+			var q = new CircularQuene<int>(3);
+			for (int i = 1; i <= 5; i++) q.Add(i);
+			Assert.Equal(new[]{ 3, 4, 5 }, q);
+			Assert.Equal(5, q.Pop());
+			q.MaxCount = 1;
+			q.Add(6);
+			Assert.Equal(new[]{ 4, 6 }, q);
+		}
+
+		[Fact]
+		public void UITimeUndoesTheTimeScaleAndCapsPausedSteps(){
+			try {
+				tk2dUITime.Init();
+				Assert.Equal(Time.maximumDeltaTime, tk2dUITime.deltaTime);
+				Time.timeScale = 0.5f;
+				EngineHost.Step(0.1f);
+				tk2dUITime.Update();
+				Assert.Equal(0.1f, tk2dUITime.deltaTime, 4);
+				Time.timeScale = 0;
+				EngineHost.Step(1);
+				tk2dUITime.Update();
+				Assert.Equal(0.06666667f, tk2dUITime.deltaTime, 5);
+			} finally { Time.timeScale = 1; }
+		}
+
+		[Fact]
+		public void UITouchKeepsWhatItWasGiven(){
+			var t = new tk2dUITouch(TouchPhase.Moved, tk2dUITouch.MOUSE_POINTER_FINGER_ID, new Vector2(1, 2), new Vector2(0.5f, 0), 0.25f);
+			Assert.Equal("Moved,9999,(1.0, 2.0),(0.5, 0.0),0.25", t.ToString());
+			Assert.Equal(TouchPhase.Began, new tk2dUITouch(new Touch()).phase);
+		}
+	}
+}
