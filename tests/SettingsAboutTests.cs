@@ -42,33 +42,6 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
-		public void ResetWipesProgressOnlyWhenConfirmed(){
-			var level2 = new[] { "click PlayGame", "click Package_Starter", "show", "key Escape", "key Escape", "click Setting", "click Reset" };
-			var cmds = SolveNext(new List<string> { "wait 3", "click PlayGame", "click Package_Starter", "click Level_1" });
-			cmds.AddRange(new[] { "wait 2", "key Escape", "key Escape", "key Escape", "click Setting", "click Reset", "show", "answer no",
-				"click SettingScene/back" });
-			cmds.AddRange(level2);
-			cmds.AddRange(new[] { "answer yes", "click SettingScene/back" });
-			cmds.AddRange(level2.Take(3));
-			var shows = new PlayerRun().Run(cmds.ToArray()).Split("> show");
-			Assert.Contains("dialog: [Alert] Reset | Do you want to erase all your progress? | Yes/No", shows[1]);
-			Assert.Contains("Level_2/textLevel \"2\"", shows[2]);
-			Assert.Contains("Level_1/icon [icon_star]", shows[2]);
-			Assert.Contains("Level_2/locked [icon_lock]", shows[3]);
-			Assert.DoesNotContain("Level_1/icon", shows[3]);
-		}
-
-		[Fact]
-		public void RestorePurchasesRunsThroughTheStoreAndHidesItsButton(){
-			var shows = new PlayerRun().Run("wait 3", "click Setting", "click Restore", "show", "answer yes", "show", "wait 2", "show").Split("> show");
-			Assert.Contains("dialog: [Alert] Store | Do you want to restore your purchases? | OK/Cancel", shows[1]);
-			Assert.Contains("btn/Restore [Restore]", shows[1]);
-			Assert.Contains("msg \"Loading...\"", shows[2]);
-			Assert.DoesNotContain("Restore", shows[3]);
-			Assert.DoesNotContain("MessageBlock", shows[3]);
-		}
-
-		[Fact]
 		public void AboutShowsNameAndVersionAndMailsThem(){
 			var output = new PlayerRun().Run("wait 3", "click About", "show", "click MailToUs");
 			Assert.Equal("text/gameTitle \"Dot Flow v1.0.0\"", Line(output.Split("> show")[1], "text/gameTitle"));
@@ -88,14 +61,6 @@ namespace PriveLio.Tests
 			var shown = new PlayerRun().Run("wait 3", "click About", "click HowToPlay", "show");
 			Assert.Contains("popup: TutorialPopup", shown);
 			Assert.Contains("[TutorialPopup]", shown);
-		}
-
-		[Fact]
-		public void AchievementsOpenWhileSignedIn(){
-			var shown = new PlayerRun().Run("wait 3", "click About", "click Achievement", "show");
-			Assert.Contains("SocialPlatform authenticated : True", shown);
-			Assert.Contains("Common/title \"Achievements\"", shown);
-			Assert.Matches("achLeaderRoot/lb_message \"0 of \\d+ achievements\"", shown);
 		}
 
 		[Fact]

@@ -97,6 +97,8 @@ namespace PriveLio.Tests
 		}
 
 		static void Restart(){ Platform.InitSocialPlatform(true, null); }
+		// the game calls Refund on the wallet instance only (Wallet holds it)
+		static WalletInstance Instance => (WalletInstance)typeof(Wallet).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		static ShopItem Shop(string id){ return Platform.Info.GetShopItemByID(id); }
 		static ShopItem Rewarding(string itemId, int count){
 			return new ShopItem { id = "test", rewards = new[] { new ShopItem.Package { itemId = itemId, count = count } } };
@@ -116,10 +118,10 @@ namespace PriveLio.Tests
 				Assert.True(Wallet.Use("Hint", 5));
 				Assert.Equal(0, Wallet.GetItemCount("Hint"));
 				Wallet.Gain(Shop("hint_3"));
-				Wallet.Refund(Rewarding("Hint", 5));
+				Instance.Refund(Rewarding("Hint", 5));
 				Assert.Equal(0, Wallet.GetItemCount("Hint"));
 				Wallet.GainGameMoney(4);
-				Wallet.Refund(Rewarding(ShopItem.Package.coinId, 10));
+				Instance.Refund(Rewarding(ShopItem.Package.coinId, 10));
 				Assert.Equal(0, Wallet.balance);
 				Assert.Equal(new[] { "Hint2", "Hint-5", "Hint3", "Hint-5", "coin4", "coin-10" }, events);
 
@@ -127,7 +129,7 @@ namespace PriveLio.Tests
 				Wallet.Gain("Hint", 3);
 				Assert.True(Wallet.Use("Hint", 1));
 				Assert.True(Wallet.Get("Hint").IsInfinite);
-				Wallet.Refund(Rewarding("Hint", -1));
+				Instance.Refund(Rewarding("Hint", -1));
 				Assert.Equal(0, Wallet.GetItemCount("Hint"));
 			} finally {
 				Wallet.itemChangedCallback -= onItem;
@@ -168,7 +170,7 @@ namespace PriveLio.Tests
 			Wallet.Gain(Shop("AdFree"));
 			Assert.True(UncleBill.IsRich);
 			Assert.False(Shop("AdFree").IsSellable);
-			Wallet.Refund(Shop("AdFree"));
+			Instance.Refund(Shop("AdFree"));
 			Assert.False(UncleBill.IsRich);
 		}
 

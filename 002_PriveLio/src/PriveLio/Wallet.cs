@@ -47,11 +47,6 @@ namespace PriveLio
 			instance.Gain(item);
 		}
 
-		public static void Refund(ShopItem item)
-		{
-			instance.Refund(item);
-		}
-
 		public static void GainGameMoney(int amount)
 		{
 			instance.GainGameMoney(amount);
