@@ -14,8 +14,6 @@ namespace PriveLioPlayer {
 	/// </summary>
 	static class SceneBuilder {
 		public const int TimeAttackRows = 3;
-		public static readonly string[] Scenes = { "LoadingScene", "IntroScene", "PackageScene", "LevelScene", "PuzzlePlayScene",
-			"MorePackageScene", "TimeAttackScene", "TimeAttackPlayScene", "SettingScene", "AboutScene" };
 		public static readonly string[] Popups = { "ClearPopup", "FillAlertPopup", "BoardSizePopup", "TimeAttackPopup",
 			"TutorialPopup", "StorePopup", "StorePopupSolution" };
 		public static readonly string[] Overlays = { "TopMenu", "PopupTopMenu" };

@@ -149,6 +149,9 @@ namespace PriveLio.Tests
 			return h;
 		}
 
+		// the engine's Destroy, done at the end of a frame
+		static void Gone(GameObject go){ UnityEngine.Object.Destroy(go); EngineHost.Step(0); }
+
 		static void Frames(Func<bool> until){
 			for (int i = 0; i < 300 && !until(); i++){ Thread.Sleep(5); EngineHost.Step(1 / 60f); }
 		}
@@ -163,7 +166,7 @@ namespace PriveLio.Tests
 			var h = Helper(true, dontCache);
 			Frames(() => PlayerPrefs.GetString("AdlibrKeysUpdate") != was);
 			loaded = h.ADLIB_ID;
-			UnityEngine.Object.DestroyImmediate(h.gameObject);
+			Gone(h.gameObject);
 			return (DateTime.Parse(PlayerPrefs.GetString("AdlibrKeysUpdate")) - DateTime.UtcNow).TotalHours;
 		}
 
@@ -227,8 +230,8 @@ namespace PriveLio.Tests
 			Assert.Equal("k1", b.ADLIB_ID.ToString());
 			Assert.Equal("adam", b.ADAM_ID.ToString());
 			Assert.Equal("naver", b.NAVER_ID.ToString());
-			UnityEngine.Object.DestroyImmediate(a.gameObject);
-			UnityEngine.Object.DestroyImmediate(b.gameObject);
+			Gone(a.gameObject);
+			Gone(b.gameObject);
 		}
 
 		static FieldInfo Flag(string name){ return typeof(AdlibHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static); }
@@ -247,13 +250,13 @@ namespace PriveLio.Tests
 			h.LoadFromString(AdsCrashRestTests.Keys(""));
 			EngineHost.Step(1 / 60f);
 			Assert.False((bool)Flag("initialized").GetValue(null));
-			UnityEngine.Object.DestroyImmediate(h.gameObject);
+			Gone(h.gameObject);
 			h = Helper();
 			h.LoadFromString(AdsCrashRestTests.Keys("k"));
 			EngineHost.Step(1 / 60f);
 			Assert.True((bool)Flag("initialized").GetValue(null));
 			Assert.True((bool)Flag("created").GetValue(null));
-			UnityEngine.Object.DestroyImmediate(h.gameObject);
+			Gone(h.gameObject);
 		}
 
 		[Fact]
@@ -295,7 +298,7 @@ namespace PriveLio.Tests
 				Assert.Equal(2, logs.Count);
 			} finally {
 				Application.RegisterLogCallback(null);
-				UnityEngine.Object.DestroyImmediate(go);
+				Gone(go);
 			}
 		}
 	}

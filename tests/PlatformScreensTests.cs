@@ -155,7 +155,7 @@ namespace PriveLio.Tests
 				int hints = Wallet.GetItemCount("Hint");
 				BillingStore.TestMarkPurchased("privelio.hint10");
 				var row = ui.shopItemGrid.GetViewAt(Array.FindIndex(Platform.Info.shopItems, s => s.id == "hint_10"));
-				ui.SendMessage("OnBuyItem", row.transform.Find("buy").gameObject);
+				ui.gameObject.SendMessage("OnBuyItem", row.transform.Find("buy").gameObject);
 				Frames(2);
 				Assert.Equal(hints + 10, Wallet.GetItemCount("Hint"));
 				var strip = ui.myItemGrid.grid.transform.Cast<Transform>().First(t => t.name.EndsWith(":Hint"));
@@ -167,7 +167,7 @@ namespace PriveLio.Tests
 
 		[Fact]
 		public void AchievementRowsShowCompletedIconPartialFillHiddenTitleAndTheCompletedCount(){
-			PlayerPrefs.DeleteAll();
+			Environment.SetEnvironmentVariable("PRIVELIO_DATA", new PlayerRun().DataDir);
 			Social.ReportProgress("Starter_clear", 1.0, null);
 			Social.ReportProgress("clear_10", 0.3, null);
 			var descs = Platform.achievements.Select(d => d.id != "perfect_10" ? d
@@ -238,10 +238,10 @@ namespace PriveLio.Tests
 				Assert.True(signedIn);
 				Platform.ShowPopupLeaderboardUI(true);
 				string before = Social.localUser.userName;
-				ui.SendMessage("OnEditPopupPlayerName", ui.gameObject);
+				ui.gameObject.SendMessage("OnEditPopupPlayerName", ui.gameObject);
 				Assert.True(DeviceDialog.Answer("no"));
 				Assert.Equal(before, Social.localUser.userName);
-				ui.SendMessage("OnEditPopupPlayerName", ui.gameObject);
+				ui.gameObject.SendMessage("OnEditPopupPlayerName", ui.gameObject);
 				Assert.True(DeviceDialog.Answer("Twenty characters!!!"));
 				Assert.Equal("Loading...", ui.playerName.text);
 				Frames(2);

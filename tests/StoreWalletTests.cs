@@ -91,7 +91,7 @@ namespace PriveLio.Tests
 
 		/// Every test starts from an empty wallet, as after a fresh install.
 		public StoreWalletInProcessTests(){
-			PlayerPrefs.DeleteAll();
+			Environment.SetEnvironmentVariable("PRIVELIO_DATA", new PlayerRun().DataDir);
 			Restart();
 			store.buyCallback = null;
 		}
@@ -189,7 +189,7 @@ namespace PriveLio.Tests
 			Wallet.Gain(Shop("shop_bonus"));
 			Assert.False((bool)banner.GetValue(null));
 			screen.OnLeaveScene();
-			UnityEngine.Object.DestroyImmediate(go);
+			UnityEngine.Object.Destroy(go);
 		}
 
 		[Fact]

@@ -17,15 +17,17 @@ namespace PriveLio.Tests
 		[Fact]
 		public void OrthographicSizeGrowsOnlyOnNarrowerScreensFromItsStartSize(){
 			var cam = Cam();
-			cam.aspect = 1;
+			Screen.width = Screen.height = 480;
 			var rate = cam.gameObject.AddComponent<RateCameraOrthgraphicSize>();
 			rate.UpdateResolution(3, 2);
 			rate.UpdateResolution(3, 2);
 			Assert.Equal(7.5f, cam.orthographicSize, 4);
-			cam.aspect = 2;
+			Screen.width = 960;
 			rate.UpdateResolution(3, 2);
 			Assert.Equal(7.5f, cam.orthographicSize, 4);
-			Object.DestroyImmediate(cam.gameObject);
+			Screen.width = 480;
+			Screen.height = 800;
+			Object.Destroy(cam.gameObject);
 		}
 
 		[Fact]
@@ -45,7 +47,7 @@ namespace PriveLio.Tests
 			Assert.Equal(0.03125f + 0.03125f * 0.9375f, cam.rect.x, 4);
 			Assert.Equal(0.9375f * 0.9375f, cam.rect.width, 4);
 			Assert.Equal(1f, cam.rect.height, 4);
-			Object.DestroyImmediate(cam.gameObject);
+			Object.Destroy(cam.gameObject);
 		}
 
 		[Fact]
@@ -73,13 +75,6 @@ namespace PriveLio.Tests
 				tk2dUITime.Update();
 				Assert.Equal(0.06666667f, tk2dUITime.deltaTime, 5);
 			} finally { Time.timeScale = 1; }
-		}
-
-		[Fact]
-		public void UITouchKeepsWhatItWasGiven(){
-			var t = new tk2dUITouch(TouchPhase.Moved, tk2dUITouch.MOUSE_POINTER_FINGER_ID, new Vector2(1, 2), new Vector2(0.5f, 0), 0.25f);
-			Assert.Equal("Moved,9999,(1.0, 2.0),(0.5, 0.0),0.25", t.ToString());
-			Assert.Equal(TouchPhase.Began, new tk2dUITouch(new Touch()).phase);
 		}
 	}
 }

@@ -43,5 +43,4 @@ public class UIDraggablePanel : MonoBehaviour {
 }
 
 public class UIDragPanelContents : MonoBehaviour {
-	public UIDraggablePanel draggablePanel;
 }

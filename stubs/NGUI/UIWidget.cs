@@ -25,7 +25,7 @@ public class UITiledSprite : UISlicedSprite {
 }
 
 public class UIFilledSprite : UISprite {
-	public enum FillDirection { Horizontal, Vertical }
+	public enum FillDirection { Vertical = 1 }
 
 	public FillDirection fillDirection;
 	public float fillAmount = 1f;
@@ -37,7 +37,7 @@ public class UITexture : UIWidget {
 }
 
 public class UILabel : UIWidget {
-	public enum Effect { None, Shadow, Outline }
+	public enum Effect { Shadow = 1, Outline }
 
 	public UIFont font;
 	public string text = "";

@@ -1,6 +1,4 @@
 // Stand-in for SysFont's UISysFontLabel (an NGUI widget drawn with the device's font): keeps its text and font settings.
-using UnityEngine;
-
 public class UISysFontLabel : UIWidget {
 	public string text = "";
 	public int MaxWidthPixels;

@@ -8,7 +8,7 @@ namespace eDriven.Networking.Rpc {
 	public delegate void ResultHandler(object data);
 	public delegate void FaultHandler(object data);
 
-	public enum ResponseMode { Raw, Text }
+	public enum ResponseMode { Raw }
 
 	public class Responder {
 		public ResultHandler ResultHandler;
@@ -27,7 +27,7 @@ namespace eDriven.Networking.Rpc {
 
 	// the answer as the engine's WWW would hold it
 	public class WWWResponse {
-		public string url, text, error;
+		public string text, error;
 		public byte[] bytes;
 	}
 
@@ -60,7 +60,7 @@ namespace eDriven.Networking.Rpc {
 				}
 			if (msg.Content != null) msg.Content.Headers.TryAddWithoutValidation("Content-Type", type);
 
-			var www = new WWWResponse { url = url };
+			var www = new WWWResponse();
 			try {
 				using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(Timeout) })
 				using (var res = client.SendAsync(msg).GetAwaiter().GetResult()) {
@@ -77,7 +77,7 @@ namespace eDriven.Networking.Rpc {
 				var fault = responder != null && responder.FaultHandler != null ? responder.FaultHandler : FaultHandler;
 				if (fault != null) fault(www.error);
 			} else if (responder != null && responder.ResultHandler != null)
-				responder.ResultHandler(ResponseMode == ResponseMode.Raw ? (object)new WWWDecorator(www) : www.text);
+				responder.ResultHandler(new WWWDecorator(www));
 		}
 	}
 }

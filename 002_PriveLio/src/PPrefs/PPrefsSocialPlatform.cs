@@ -52,19 +52,9 @@ namespace PPrefs
 			Platform.SafeCallback(callback, users.ToArray());
 		}
 
-		public IAchievement CreateAchievement()
-		{
-			return new Achievement();
-		}
-
 		public ILeaderboard CreateLeaderboard()
 		{
 			return new Leaderboard();
-		}
-
-		public void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback)
-		{
-			Platform.SafeCallback(callback, (IAchievementDescription[])Platform.achievements.ToArray());
 		}
 
 		public void LoadAchievements(Action<IAchievement[]> callback)
@@ -155,16 +145,6 @@ namespace PPrefs
 		public bool GetLoading(ILeaderboard board)
 		{
 			return false;
-		}
-
-		public void ShowAchievementsUI()
-		{
-			PlatformUI.Instance.ShowAchievementUI(null);
-		}
-
-		public void ShowLeaderboardUI()
-		{
-			PlatformUI.Instance.ShowLeaderboardUI(null);
 		}
 	}
 }

@@ -1,19 +1,9 @@
-// Stand-in for Unity's Renderer, MeshRenderer, Material, AudioSource and AudioClip (the engine is not available here; nothing is drawn or played).
+// Stand-in for Unity's Renderer, MeshRenderer, AudioSource and AudioClip (the engine is not available here; nothing is drawn or played).
 namespace UnityEngine
 {
-	public class Material : Object
-	{
-		public Color color = Color.white;
-		public Texture mainTexture;
-		public Material() { }
-		public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
-	}
-
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material sharedMaterial;
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -25,9 +15,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop, mute;
 		public void Play() { if (!(clip is null)) Debug.Log("[Sound] " + clip.name); }
-		public void Stop() { }
 		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 		public void PlayOneShot(AudioClip clip, float volumeScale) {
 			if (clip is null) Debug.LogError("PlayOneShot was called with a null AudioClip.");

@@ -44,7 +44,6 @@ namespace UnityEngine
 			foreach (var c in t.children) SetSelf(c, state);
 		}
 
-		public bool CompareTag(string tag) => this.tag == tag;
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
 		public Camera camera => GetComponent<Camera>();
@@ -58,12 +57,7 @@ namespace UnityEngine
 			foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type) {
-			foreach (var c in components) if (c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() => components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
-		public Component[] GetComponents(Type type) => components.FindAll(type.IsInstanceOfType).ToArray();
 
 		// depth first, this object first; only active objects unless includeInactive
 		internal void Collect<T>(List<T> into, bool inactive) {
@@ -72,20 +66,13 @@ namespace UnityEngine
 			foreach (var t in transform.children) t.gameObject.Collect(into, inactive);
 		}
 		public T GetComponentInChildren<T>() { var l = new List<T>(); Collect(l, false); return l.Count > 0 ? l[0] : default(T); }
-		public Component GetComponentInChildren(Type type) { var l = new List<Component>(); Collect(l, false); return l.Find(type.IsInstanceOfType); }
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, includeInactive); return l.ToArray(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
-			var l = new List<Component>();
-			Collect(l, includeInactive);
-			return l.FindAll(type.IsInstanceOfType).ToArray();
-		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && GetComponent(t) is null) AddComponent(t);
+				if (GetComponent(r.m_Type0) is null) AddComponent(r.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject_ = this;
 			components.Add(c);
@@ -108,17 +95,6 @@ namespace UnityEngine
 				if (c is MonoBehaviour b && !b.destroyed) any |= Engine.Send(b, methodName, value);
 			return any;
 		}
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object value) => BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
-			if (!Broadcast(methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		bool Broadcast(string methodName, object value) {
-			bool any = Deliver(methodName, value);
-			foreach (var t in transform.children.ToArray()) any |= t.gameObject.Broadcast(methodName, value);
-			return any;
-		}
 
 		// active scene objects; "/a/b" starts at a root, "a/b" at any object named a
 		public static GameObject Find(string name) {
@@ -135,7 +111,5 @@ namespace UnityEngine
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag) =>
 			Engine.objects.FindAll(g => g.tag == tag && !g.IsAsset && g.activeInHierarchy).ToArray();
-		public static GameObject FindWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's MonoBehaviour, coroutines and Invoke (the engine is not available here).
-using System;
 using System.Collections;
 using System.Reflection;
 
@@ -29,7 +28,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, enableSent, started;
-		public bool useGUILayout { get; set; } = true;
 
 		public static void print(object message) => Debug.Log(message);
 
@@ -46,15 +44,10 @@ namespace UnityEngine
 		}
 		// only coroutines started by name
 		public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName, false);
-		public void StopAllCoroutines() => Engine.StopCoroutines(this, null, true);
 
 		// game time; runs on inactive or disabled objects too, until destroyed or cancelled
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			Engine.invokes.Add(new Invocation { owner = this, name = methodName, due = Time.time + time, rate = repeatRate });
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.name == methodName);
-		public bool IsInvoking() => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this));
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.name == methodName);
 	}
 }

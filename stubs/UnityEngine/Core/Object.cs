@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		public Object() { }
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public int GetInstanceID() => id;
 
 		static bool Dead(Object o) => o is null || o.destroyed;
 		public static implicit operator bool(Object o) => !Dead(o);
@@ -29,11 +28,8 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) {
 			if (!Dead(obj)) Engine.doomed.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object[] FindObjectsOfType(Type type) => Find(type, false).ToArray();
-		public static Object FindObjectOfType(Type type) { var l = Find(type, false); return l.Count > 0 ? l[0] : null; }
 
 		// live scene objects (not prefab assets) of a type; only active ones unless inactive too
 		internal static List<Object> Find(Type type, bool inactive) {

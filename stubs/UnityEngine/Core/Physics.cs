@@ -8,26 +8,20 @@ namespace UnityEngine
 	{
 		Vector3 o, d;
 		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-		public Vector3 origin { get { return o; } set { o = value; } }
-		public Vector3 direction { get { return d; } set { d = value.normalized; } }
-		public Vector3 GetPoint(float distance) => o + d * distance;
-		public override string ToString() => "Origin: " + o + ", Dir: " + d;
+		public Vector3 origin => o;
+		public Vector3 direction => d;
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		internal virtual Bounds WorldBox => new Bounds(transform.position, Vector3.zero);
-		public Bounds bounds => WorldBox;
 
 		// where the ray enters the world box, if it does so within maxDistance (a ray starting inside misses)
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
@@ -45,7 +39,7 @@ namespace UnityEngine
 				far = Math.Min(far, t2);
 				if (near > far) return false;
 			}
-			hitInfo = new RaycastHit { collider = this, distance = (float)near, point = ray.GetPoint((float)near) };
+			hitInfo = new RaycastHit { collider = this, distance = (float)near };
 			return true;
 		}
 	}
@@ -76,13 +70,10 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) => Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
 			var hits = RaycastAll(ray, distance, layerMask);
 			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray) => Raycast(ray, out _);
-		public static bool Raycast(Ray ray, float distance) => Raycast(ray, out _, distance);
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 			this.bytes = bytes;
 			text = Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
 		}
-		public override string ToString() => text;
 	}
 
 	public static class Resources
@@ -23,7 +22,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
 		public static Object Load(string path) => Load(path, typeof(Object));
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		// a file named path with any extension becomes a TextAsset; otherwise the prefab registered at path (or its component of that type)
 		public static Object Load(string path, Type systemTypeInstance) {
 			var type = systemTypeInstance ?? typeof(Object);
@@ -46,6 +44,5 @@ namespace UnityEngine
 		// live scene objects, inactive ones too; prefab assets are left out
 		public static Object[] FindObjectsOfTypeAll(Type type) => Object.Find(type, true).ToArray();
 		public static void UnloadAsset(Object assetToUnload) { }
-		public static void UnloadUnusedAssets() { }
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		// real time follows the host's steps, so runs are repeatable
 		internal static void Advance(float dt) {
@@ -23,26 +22,18 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { }
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
-		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
-		public TouchPhase phase { get; internal set; }
+		public int fingerId { get; }
+		public Vector2 position { get; }
+		public Vector2 deltaPosition { get; }
+		public float deltaTime { get; }
+		public TouchPhase phase { get; }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Home = 278, End, PageUp, PageDown,
-		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
-	}
+	public enum KeyCode { Escape = 27, H = 104 }
 
 	// The mouse stands for the one finger; there are no touches.
 	public static class Input
@@ -68,13 +59,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => button == 0 && held && !was;
 		public static bool GetMouseButtonUp(int button) => button == 0 && !held && was;
 		// a pressed key is down for one frame and up the next
-		public static bool GetKey(KeyCode key) => down.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-		public static bool anyKey => held || down.Count > 0;
-		public static bool anyKeyDown => (held && !was) || down.Count > 0;
-		public static int touchCount => 0;
-		public static Touch[] touches => new Touch[0];
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 	}
 }

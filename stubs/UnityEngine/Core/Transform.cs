@@ -24,17 +24,11 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { var t = this; while (!(t.parent_ is null)) t = t.parent_; return t; } }
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		public Vector3 localPosition { get { return pos; } set { pos = value; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
 		public Vector3 localEulerAngles { get { return Norm(euler); } set { euler = value; } }
-		public Vector3 eulerAngles {
-			get { var e = euler; for (var p = parent_; !(p is null); p = p.parent_) e += p.euler; return Norm(e); }
-			set { var e = value; for (var p = parent_; !(p is null); p = p.parent_) e -= p.euler; euler = e; }
-		}
 		public Vector3 position {
 			get { return parent_ is null ? pos : parent_.TransformPoint(pos); }
 			set { pos = parent_ is null ? value : parent_.InverseTransformPoint(value); }

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) => throw Missing(methodName);
 		public void CallStatic(string methodName, params object[] args) => throw Missing(methodName);
 		public T CallStatic<T>(string methodName, params object[] args) => throw Missing(methodName);
-		public T Get<T>(string fieldName) => throw Missing(fieldName);
 		public T GetStatic<T>(string fieldName) => throw Missing(fieldName);
 		public void Dispose() { }
 	}

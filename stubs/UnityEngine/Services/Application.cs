@@ -5,9 +5,9 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{

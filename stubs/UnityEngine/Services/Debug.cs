@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static void LogError(object message) => Write(LogType.Error, Text(message), null);
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().FullName + ": " + e.Message, e.StackTrace ?? "");
-		public static void LogException(Exception e, Object context) => LogException(e);
 
 		static string Text(object m) => m == null ? "Null" : m.ToString();
 

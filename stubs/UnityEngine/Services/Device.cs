@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public static class Screen
 	{
@@ -39,6 +39,5 @@ namespace UnityEngine
 
 		public static string operatingSystem => RuntimeInformation.OSDescription.Trim();
 		public static string deviceName => Environment.MachineName;
-		public static string deviceModel => RuntimeInformation.OSArchitecture + " PC";
 	}
 }

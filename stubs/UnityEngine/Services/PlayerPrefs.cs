@@ -1,5 +1,4 @@
 // Stand-in for Unity's PlayerPrefs: one JSON file in Application.persistentDataPath (the engine is not available here).
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -49,22 +48,12 @@ namespace UnityEngine
 		public static bool HasKey(string key) { lock (sync) return Values.ContainsKey(key); }
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static void SetInt(string key, int value) => Set(key, (long)value);
-		public static void SetFloat(string key, float value) => Set(key, (double)value);
 		// a key of another type gives the default, as in Unity
 		public static string GetString(string key, string defaultValue = "") => Get(key) is string s ? s : defaultValue;
 		public static int GetInt(string key, int defaultValue = 0) => Get(key) is long l ? (int)l : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Get(key) is double d ? (float)d : defaultValue;
 
 		public static void DeleteKey(string key) {
 			lock (sync) if (Values.Remove(key)) Write();
-		}
-
-		public static void DeleteAll() {
-			lock (sync) { Values.Clear(); Write(); }
-		}
-
-		public static void Save() {
-			lock (sync) { var v = Values; Write(); }
 		}
 	}
 }

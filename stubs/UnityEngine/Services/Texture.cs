@@ -1,7 +1,7 @@
 // Stand-in for Unity's Texture, Texture2D and Shader (the engine is not available here; nothing is drawn).
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class Texture : Object
 	{
@@ -12,21 +12,17 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format { get; private set; }
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
-			this.width = width; this.height = height; this.format = format;
+			this.width = width; this.height = height;
 			pixels = new Color[width * height];
 		}
 
 		// coordinates wrap around (Unity's default wrap mode, Repeat)
 		int Index(int x, int y) => ((y % height + height) % height) * width + (x % width + width) % width;
 		public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-		public Color GetPixel(int x, int y) => pixels[Index(x, y)];
-		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 	}
 
 	public class Shader : Object

@@ -15,17 +15,13 @@ namespace UnityEngine
 		byte[] data = new byte[0];
 		string err;
 
-		public string url { get; private set; }
-
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		// a request with data is a POST, as in Unity
 		// setting PRIVELIO_WWW_BASE: when set, requests go there instead of the URL's own host (path and query kept)
 		public static string BaseUrl = Environment.GetEnvironmentVariable("PRIVELIO_WWW_BASE");
 
 		public WWW(string url, byte[] postData, Hashtable headers) {
-			this.url = url;
 			string to = string.IsNullOrEmpty(BaseUrl) ? url : BaseUrl.TrimEnd('/') + new Uri(url).PathAndQuery;
 			var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, to);
 			if (postData != null) {
@@ -54,12 +50,10 @@ namespace UnityEngine
 		}
 
 		public bool isDone => done;
-		public float progress => done ? 1f : 0f;
 
 		// reading before the request finished waits for it
 		void Wait() { if (!done) task.Wait(); }
 		public string error { get { Wait(); return err; } }
-		public byte[] bytes { get { Wait(); return data; } }
 		public string text { get { Wait(); return new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); } }
 
 		public void Dispose() { }

@@ -11,38 +11,22 @@ namespace UnityEngine.SocialPlatforms.Impl
 		protected UserState m_State = UserState.Offline;
 		protected Texture2D m_Image;
 
-		public UserProfile() { }
-		public UserProfile(string name, string id, bool friend, UserState state, Texture2D image) {
-			m_UserName = name; m_ID = id; m_IsFriend = friend; m_State = state; m_Image = image;
-		}
-
 		public string userName => m_UserName;
 		public string id => m_ID;
-		public bool isFriend => m_IsFriend;
-		public UserState state => m_State;
 		public Texture2D image => m_Image;
 		public void SetUserName(string name) { m_UserName = name; }
 		public void SetUserID(string id) { m_ID = id; }
 		public void SetImage(Texture2D image) { m_Image = image; }
-		public void SetIsFriend(bool value) { m_IsFriend = value; }
-		public void SetState(UserState state) { m_State = state; }
 		public override string ToString() => m_ID + " - " + m_UserName + " - " + m_IsFriend + " - " + m_State;
 	}
 
 	[Serializable]
 	public class LocalUser : UserProfile, ILocalUser
 	{
-		IUserProfile[] m_Friends = new IUserProfile[0];
-		bool m_Authenticated, m_Underage;
+		bool m_Authenticated;
 
-		public void Authenticate(Action<bool> callback) { Social.Active.Authenticate(this, callback); }
-		public void LoadFriends(Action<bool> callback) { Social.Active.LoadFriends(this, callback); }
-		public IUserProfile[] friends => m_Friends;
 		public bool authenticated => m_Authenticated;
-		public bool underage => m_Underage;
-		public void SetFriends(IUserProfile[] friends) { m_Friends = friends; }
 		public void SetAuthenticated(bool value) { m_Authenticated = value; }
-		public void SetUnderage(bool value) { m_Underage = value; }
 	}
 
 	[Serializable]
@@ -57,7 +41,6 @@ namespace UnityEngine.SocialPlatforms.Impl
 		public Achievement(string id, double percent) : this(id, percent, false, false, DateTime.MinValue) { }
 		public Achievement() : this("unknown", 0.0) { }
 
-		public void ReportProgress(Action<bool> callback) { Social.ReportProgress(id, percentCompleted, callback); }
 		public string id { get; set; }
 		public double percentCompleted { get; set; }
 		public bool completed => m_Completed;
@@ -73,23 +56,20 @@ namespace UnityEngine.SocialPlatforms.Impl
 	public class AchievementDescription : IAchievementDescription
 	{
 		string m_Title, m_AchievedDescription, m_UnachievedDescription;
-		Texture2D m_Image;
 		bool m_Hidden;
 		int m_Points;
 
 		public AchievementDescription(string id, string title, Texture2D image, string achievedDescription, string unachievedDescription, bool hidden, int points) {
-			this.id = id; m_Title = title; m_Image = image; m_AchievedDescription = achievedDescription;
+			this.id = id; m_Title = title; m_AchievedDescription = achievedDescription;
 			m_UnachievedDescription = unachievedDescription; m_Hidden = hidden; m_Points = points;
 		}
 
 		public string id { get; set; }
 		public string title => m_Title;
-		public Texture2D image => m_Image;
 		public string achievedDescription => m_AchievedDescription;
 		public string unachievedDescription => m_UnachievedDescription;
 		public bool hidden => m_Hidden;
 		public int points => m_Points;
-		public void SetImage(Texture2D image) { m_Image = image; }
 		public override string ToString() => id + " - " + title + " - " + achievedDescription + " - " + unachievedDescription + " - " + points + " - " + hidden;
 	}
 
@@ -105,18 +85,13 @@ namespace UnityEngine.SocialPlatforms.Impl
 		}
 		public Score(string leaderboardID, long value) : this(leaderboardID, value, "0", DateTime.Now, "", -1) { }
 
-		public void ReportScore(Action<bool> callback) { Social.ReportScore(value, leaderboardID, callback); }
 		public string leaderboardID { get; set; }
 		public long value { get; set; }
 		public DateTime date => m_Date;
 		public string formattedValue => m_FormattedValue;
 		public string userID => m_UserID;
 		public int rank => m_Rank;
-		public void SetDate(DateTime date) { m_Date = date; }
-		public void SetFormattedValue(string value) { m_FormattedValue = value; }
-		public void SetUserID(string userID) { m_UserID = userID; }
 		public void SetRank(int rank) { m_Rank = rank; }
-		public override string ToString() => "Rank: '" + m_Rank + "' Value: '" + value + "' Category: '" + leaderboardID + "' PlayerID: '" + m_UserID + "' Date: '" + m_Date + "'";
 	}
 
 	[Serializable]

@@ -13,13 +13,9 @@ namespace UnityEngine
 		public static ILocalUser localUser => P.localUser;
 		public static void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) => P.LoadUsers(userIDs, callback);
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => P.ReportProgress(achievementID, progress, callback);
-		public static void LoadAchievementDescriptions(Action<IAchievementDescription[]> callback) => P.LoadAchievementDescriptions(callback);
 		public static void LoadAchievements(Action<IAchievement[]> callback) => P.LoadAchievements(callback);
 		public static void ReportScore(long score, string board, Action<bool> callback) => P.ReportScore(score, board, callback);
 		public static void LoadScores(string leaderboardID, Action<IScore[]> callback) => P.LoadScores(leaderboardID, callback);
 		public static ILeaderboard CreateLeaderboard() => P.CreateLeaderboard();
-		public static IAchievement CreateAchievement() => P.CreateAchievement();
-		public static void ShowAchievementsUI() => P.ShowAchievementsUI();
-		public static void ShowLeaderboardUI() => P.ShowLeaderboardUI();
 	}
 }

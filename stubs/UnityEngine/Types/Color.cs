@@ -10,21 +10,14 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color black => new Color(0, 0, 0, 1);
 		public static Color white => new Color(1, 1, 1, 1);
-		public static Color red => new Color(1, 0, 0, 1);
 		public static Color green => new Color(0, 1, 0, 1);
-		public static Color blue => new Color(0, 0, 1, 1);
 		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-		public static Color cyan => new Color(0, 1, 1, 1);
-		public static Color magenta => new Color(1, 0, 1, 1);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color grey => gray;
 		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return x + (y - x) * t; }
 		public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
 		public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-		public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
 		public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-		public static Color operator *(float d, Color x) => x * d;
 		public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
 		public static bool operator ==(Color x, Color y) => Math.Abs(x.r - y.r) + Math.Abs(x.g - y.g) + Math.Abs(x.b - y.b) + Math.Abs(x.a - y.a) < 1e-4f;
 		public static bool operator !=(Color x, Color y) => !(x == y);
@@ -38,8 +31,5 @@ namespace UnityEngine
 	{
 		public byte r, g, b, a;
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255);
-		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-		public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 	}
 }

@@ -5,14 +5,9 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
-		public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static float Abs(float v) => Math.Abs(v);
 		public static int Abs(int v) => Math.Abs(v);
 		public static float Min(float a, float b) => a < b ? a : b;
@@ -22,13 +17,7 @@ namespace UnityEngine
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Sin(float f) => (float)Math.Sin(f);
-		public static float Cos(float f) => (float)Math.Cos(f);
-		public static float Sqrt(float f) => (float)Math.Sqrt(f);
-		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Sign(float f) => f >= 0 ? 1 : -1;
-		public static bool Approximately(float a, float b) => Math.Abs(a - b) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1e-44f);
 	}
 
 	public static class Random
