@@ -58,14 +58,20 @@ namespace PriveLioPlayer {
 			for (int i = 0; i < 600 && Scene.IsCurtain() && !EngineHost.QuitRequested; i++) EngineHost.Step(Dt);
 		}
 
-		/// <summary>Taps the button: a tk2dButton runs its press, an NGUI button gets OnClick.</summary>
+		/// <summary>Taps the button: a tk2dButton is touched down and up at its screen position, an NGUI button gets OnClick.</summary>
 		static void Click(string name){
 			Section s;
 			var go = Find(name, g => g.GetComponent<tk2dButton>() != null || g.GetComponent<UIButtonMessage>() != null, out s);
 			var btn = go != null ? go.GetComponent<tk2dButton>() : null;
 			if (go == null) Console.WriteLine("no button on screen: " + name);
 			else if (btn != null && !btn.enabled) Console.WriteLine("button is disabled: " + name);
-			else if (btn != null) btn.StartCoroutine(btn.coHandleButtonPress(-1));
+			else if (btn != null){
+				var pos = (s.cam != null ? s.cam : Camera.main).WorldToScreenPoint(go.transform.position);
+				pos.z = 0;
+				EngineHost.SetMouse(pos, true);
+				Frames(1);
+				EngineHost.SetMouse(pos, false);
+			}
 			else go.SendMessage("OnClick");
 			Frames(go != null ? 10 : 1);
 			Settle();
@@ -212,7 +218,8 @@ namespace PriveLioPlayer {
 			var names = new[] { "PopupTopMenu" }.Concat(SceneBuilder.Popups).Concat(new[] { "TopMenu", Scene.CurrentSceneName() });
 			foreach (var n in names){
 				Part p;
-				if (n == null || !SceneBuilder.Roots.TryGetValue(n, out p) || !p.root.activeInHierarchy) continue;
+				// a hidden overlay stays active on the layer Ignore Raycast (2)
+				if (n == null || !SceneBuilder.Roots.TryGetValue(n, out p) || !p.root.activeInHierarchy || p.root.layer == 2) continue;
 				bool popup = SceneBuilder.Popups.Contains(n);
 				if (popup && !(p.cam.enabled && p.cam.gameObject.activeInHierarchy)) continue;
 				list.Add(new Section { name = n, go = p.root, cam = p.cam });

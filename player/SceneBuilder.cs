@@ -139,6 +139,13 @@ namespace PriveLioPlayer {
 
 			Store("StorePopup", "Hint");
 			Store("StorePopupSolution", "Solution");
+			// MorePackageScene's AdFree widget buys through the store's OnBtnPurchase. A hidden popup takes no messages,
+			// so the widget holds a StorePopupHandler of its own, counting hints on the store popup's counter.
+			p = Roots["MorePackageScene"];
+			var widget = p.Child("ItemWidget");
+			var hints = Roots["StorePopup"].Child("ui/spriteHint/textHints").GetComponent<tk2dTextMesh>();
+			Part.Set(p.Add<StorePopupHandler>(widget), "Form_ui_spriteHint_textHints", hints);
+			p.Button(widget, widget, "OnBtnPurchase", new Vector3(12, 2, 0.2f));
 
 			var overlay = new GameObject("5.UIOverlay");
 			p = Root("TopMenu", typeof(TopMenuHandler), -2, 5, overlay);
@@ -169,6 +176,8 @@ namespace PriveLioPlayer {
 			});
 			Live("Director", q => q.Add<Director>(q.root).buttonPressSound = Clip("button_press"));
 			if (testScreen) Live("PlatformTest", q => q.Add<PlatformTest>(q.root));
+			// The overlays are in the scene from the start, hidden until a screen shows them.
+			foreach (var o in Overlays) global::Scene.ShowOverlay(o, false);
 		}
 
 		static Part Root(string name, Type handler, float z, float depth, GameObject parent = null){
@@ -215,6 +224,7 @@ namespace PriveLioPlayer {
 			var go = p.Child("Banner");
 			go.transform.localPosition = new Vector3(0, 8.5f, 0);
 			p.Add<tk2dTextMesh>(go);
+			p.Button(go, go, "GoStore", new Vector3(12, 1.4f, 0.2f));
 			// The message lists as the scene holds them (Start reloads them from the strings).
 			var b = p.Add<TextBannerHandler>(go);
 			b.storeHintMessage = Locale.GetString("@IDM_HINT_BANNER").Split('|');

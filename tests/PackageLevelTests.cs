@@ -73,6 +73,19 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
+		public void TappingTheBannerGoesToMorePackages(){
+			var shows = new PlayerRun().Run("wait 3", "click PlayGame", "click Banner", "show").Split("> show");
+			Assert.Contains("scene: MorePackageScene", shows[1]);
+		}
+
+		[Fact]
+		public void APackageTappedRightAfterADragOpens(){
+			var shows = new PlayerRun().Run("wait 3", "click PlayGame", "down 240 300", "drag 240 350", "drag 240 300", "up 240 300",
+				"wait 1", "click Package_Starter", "show").Split("> show");
+			Assert.Contains("scene: LevelScene", shows[1]);
+		}
+
+		[Fact]
 		public void LevelScreenShowsThirtyLevelsAPageWithLocksStarsChecksTitleAndDots(){
 			var output = Seeded(null, "lvl_Starter_1=" + LevelRecord(5), "lvl_Starter_2=" + LevelRecord(9),
 				"lvl_Starter_3=" + LevelRecord(0, "<solution>true</solution>"))

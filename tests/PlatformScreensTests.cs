@@ -111,6 +111,22 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
+		public void AnOpenedBoardShowsThePlayersOwnRowUnderTheListAtOnce(){
+			var run = new PlayerRun { Args = "--test-screen" };
+			string was = Environment.GetEnvironmentVariable("PRIVELIO_DATA");
+			Environment.SetEnvironmentVariable("PRIVELIO_DATA", run.DataDir);
+			try {
+				Platform.InitSocialPlatform(true, null);
+				Social.ReportScore(700, "1", null);
+				Social.ReportScore(900, "1", null);
+			} finally { Environment.SetEnvironmentVariable("PRIVELIO_DATA", was); }
+			var shown = run.Run("wait 3", "gui Leaderboard", "wait 1", "click 00000", "show").Split("> show")[1];
+			Assert.Contains("00002/700(UISysFontLabel) \"700\"", shown);
+			Assert.Equal(2, Regex.Matches(shown, Regex.Escape("00001/900(UISysFontLabel) \"900\"")).Count);
+			Assert.Equal(2, Regex.Matches(shown, Regex.Escape("00001/uname \"" + SystemInfo.deviceName + "\"")).Count);
+		}
+
+		[Fact]
 		public void AWholeBoardListWithOneBoardOpensItsScoresAtOnceWithoutBack(){
 			var all = new List<Leaderboard>(Platform.leaderboards);
 			Platform.leaderboards.RemoveRange(1, all.Count - 1);

@@ -115,6 +115,16 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
+		public void EveryClearPopupOfASessionHasTheCloseButton(){
+			var output = new PlayerRun().Run(Cmds(open1, Solve("Starter", 1), "wait 1", "show", "click btnNextLevel", "wait 1",
+				Solve("Starter", 2), "wait 1", "show"));
+			var shows = output.Split("> show");
+			Has(shows[1], "popup: ClearPopup", "closepopup [closepopup]");
+			Has(shows[2], "popup: ClearPopup", "closepopup [closepopup]");
+			No(output, "showCloseBtn has no receiver");
+		}
+
+		[Fact]
 		public void WithCellsLeftTheFillAlertOpensAndNothingIsRecorded(){
 			var run = new PlayerRun();
 			var output = run.Run(Cmds(open1, Draw("2,2 2,3 3,3 3,2 3,1"), Draw("0,2 0,1 0,0 1,0 2,0 2,1"), Draw("1,3 1,4 0,4 0,3"),

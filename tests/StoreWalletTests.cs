@@ -51,6 +51,16 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
+		public void RemoveAdsOnMorePackagesGoesToBillingAndAnUnpaidPurchaseFails(){
+			var run = new PlayerRun();
+			var output = run.Run("wait 3", "click PlayGame", "down 240 150", "drag 240 750", "up 240 750", "wait 1", "click MorePackages",
+				"click ItemWidget", "wait 1");
+			Assert.Contains("UncleBill.AskForBuy : privelio.adfree result : False", output);
+			Assert.Contains("purchase_fail", output.Split("> click ItemWidget")[1]);
+			Assert.DoesNotContain("AdFree", run.File("playerprefs.json"));
+		}
+
+		[Fact]
 		public void RestoreWithNothingBoughtChangesNothingAndHidesTheButton(){
 			var run = new PlayerRun();
 			var shows = run.Run("wait 3", "click Setting", "click Restore", "show", "answer yes", "wait 1", "show").Split("> show");

@@ -75,6 +75,8 @@ public static class Scene {
 		if (null != last) {
 			((IGameScene)last.GetComponent(typeof(IGameScene))).OnLeaveScene();
 			last.SetActive(false);
+			// left while a popup covered it, it gets its camera back
+			FindCameraForObject(last).enabled = true;
 		}
 		_shown = FindRoot(sceneName);
 		_shown.SetActive(true);
@@ -90,6 +92,8 @@ public static class Scene {
 	/// </summary>
 	public static void ShowPopup(string popupName, Action onClose = null){
 		GameObject popup = FindRoot(popupName);
+		// The screen under a popup takes no touches: its camera is off until the popup closes.
+		FindCameraForObject(_popups.Count > 0 ? _popups[_popups.Count - 1].Key : _shown).enabled = false;
 		_popups.Add(new KeyValuePair<GameObject, Action>(popup, onClose));
 		popup.SetActive(true);
 		((IHandlerBase)popup.GetComponent(typeof(IHandlerBase))).DoDataExchange();
@@ -106,6 +110,7 @@ public static class Scene {
 		_popups.RemoveAt(_popups.Count - 1);
 		((IPopupWnd)top.Key.GetComponent(typeof(IPopupWnd))).OnLeavePopup();
 		top.Key.SetActive(false);
+		FindCameraForObject(_popups.Count > 0 ? _popups[_popups.Count - 1].Key : _shown).enabled = true;
 		if (null != top.Value)
 			top.Value();
 	}
@@ -116,18 +121,20 @@ public static class Scene {
 
 	/// <summary>
 	/// Shows or hides the overlay name. Shown, it gets the camera of the scene, or with overPopup
-	/// that of the top popup.
+	/// that of the top popup. Hidden, it stays active, so it still takes messages, on the layer
+	/// Ignore Raycast (2), which no camera draws and no tap hits.
 	/// </summary>
 	public static void ShowOverlay(string name, bool show = true, bool overPopup = false){
 		GameObject overlay = FindInChildren(FindRoot("5.UIOverlay"), name);
 		IUIOverlay handler = (IUIOverlay)overlay.GetComponent(typeof(IUIOverlay));
+		overlay.SetActive(true);
+		foreach (Transform t in overlay.GetComponentsInChildren<Transform>(true))
+			t.gameObject.layer = show ? 0 : 2;
 		if (show) {
-			overlay.SetActive(true);
 			GameObject under = overPopup && _popups.Count > 0 ? _popups[_popups.Count - 1].Key : _shown;
 			handler.OnEnterUIOveray(FindCameraForObject(under));
 		} else {
 			handler.OnLeaveUIOveray();
-			overlay.SetActive(false);
 		}
 	}
 

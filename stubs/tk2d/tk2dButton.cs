@@ -27,7 +27,8 @@ public class tk2dButton : MonoBehaviour {
 		if (cam == null) cam = transform.root.GetComponentInChildren<Camera>();
 		if (cam == null) cam = Camera.main;
 		RaycastHit hit;
-		if (cam != null && cam.enabled && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider == collider)
+		// through its camera whether that camera is on or not (a popup turns off the camera under it)
+		if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider == collider)
 			StartCoroutine(coHandleButtonPress(-1));
 	}
 

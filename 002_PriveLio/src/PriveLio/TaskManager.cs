@@ -36,11 +36,14 @@ namespace PriveLio {
 
 		/// <summary>
 		/// Loads the scores of one board at a time, in the order asked; callback gets each result.
+		/// The first load starts on the next frame, as a task, so the caller finishes first.
 		/// </summary>
 		public static void SerialLoadScore(ILeaderboard board, Action<bool> callback){
 			_scoreQueue.Enqueue(new KeyValuePair<ILeaderboard, Action<bool>>(board, callback));
-			if (!_loadingScore)
-				LoadNextScore();
+			if (!_loadingScore) {
+				_loadingScore = true;
+				DoNextFrame(LoadNextScore, 1);
+			}
 		}
 
 		static void LoadNextScore(){
