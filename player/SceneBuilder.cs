@@ -166,8 +166,20 @@ namespace PriveLioPlayer {
 				q.root.transform.position = new Vector3(0, 0, -10);
 			});
 			Live("BG", q => q.Add<BGHandler>(q.root).prefabs.recycleBar = Recycler(Assets.Bar, q.root));
-			Live("CrittercismHelper", q => q.Add<CrittercismHelper>(q.root));
-			Live("AdlibHelper", q => q.Add<AdlibHelper>(q.root));
+			// The crash reporter sits on the platform's object, to which its plugin answers InitComplete.
+			Platform.Holder.SetActive(false);
+			Live(new Part(Platform.Holder), q => q.Add<CrittercismHelper>(q.root).android = new CrittercismHelper.androidKey { appID = "crittercism-app-id" });
+			Live("AdlibHelper", q => {
+				var ad = q.Add<AdlibHelper>(q.root);
+				ad.ADLIB_ID = new AdlibHelper.AdLibLocale { localeKeys = new[] {
+					new AdlibHelper.AdLibLocale.LocalePair { locale = LocaleType.EN, key = AdId("adlib-key") } } };
+				ad.ADAM_ID = AdId("adam-id");
+				ad.ADCUBE_ID = AdId("adcube-id");
+				ad.ADMOB_ID = AdId("admob-id");
+				ad.ADMOB_INTERSTITIAL_ID = AdId("admob-interstitial-id");
+				ad.CAULY_ID = AdId("cauly-id");
+				ad.NAVER_ID = AdId("naver-id");
+			});
 			Live("DataMigration", q => q.Add<DataMigration>(q.root));
 			Live("StoreProcessHandler", q => {
 				q.Add<StoreProcessHandler>(q.root).MessageBlock = q.Child("MessageBlock");
@@ -203,12 +215,16 @@ namespace PriveLioPlayer {
 		}
 
 		/// <summary>An always-present object: built inactive, then started.</summary>
-		static void Live(string name, Action<Part> build){
-			var p = Part.Top(name);
+		static void Live(string name, Action<Part> build){ Live(Part.Top(name), build); }
+
+		static void Live(Part p, Action<Part> build){
 			build(p);
 			p.Fill();
 			p.root.SetActive(true);
 		}
+
+		/// <summary>An ad network id as the scene holds it (a placeholder: the Android one).</summary>
+		static AdlibHelper.PlatformID AdId(string android){ return new AdlibHelper.PlatformID { Android = android }; }
 
 		static void Place(Part p, string path, float x, float y){
 			p.Child(path).transform.localPosition = new Vector3(x, y, 0);

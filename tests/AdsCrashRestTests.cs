@@ -14,8 +14,8 @@ using Xunit;
 
 namespace PriveLio.Tests
 {
-	/// Ads, crash reporting and the developer screen through the Player. Off Android the native Adlib and
-	/// Crittercism calls return before any binding, so what shows is the Player's log.
+	/// Ads, crash reporting and the developer screen through the Player; the Android plugins' stand-ins log what
+	/// reaches them.
 	public class AdsCrashRestTests
 	{
 		internal static string Keys(string adlib) => "{\"ADLIB_ID\":{\"localeKeys\":[{\"locale\":\"EN\",\"key\":{\"Android\":\"" + adlib
@@ -29,8 +29,32 @@ namespace PriveLio.Tests
 			Assert.Contains("LoadFromString : " + Keys("cached"), output);
 			Assert.DoesNotContain("No AdLib Key exist", output);
 			Assert.DoesNotContain("ADLIB_ID is not set", output);
+			Assert.Contains("[AdlibBind] Init key cached app ids", output);
 			Assert.Contains("CrittercismHelper.Awake", output);
+			Assert.Contains("[Crittercism] Init app crittercism-app-id", output);
+			Assert.Matches("\nInitComplete : [0-9a-f]{32}\n", output);
 			Assert.Contains("SocialPlatform authenticated : True\n_OnDebugLogCallbackHandler", output);
+		}
+
+		[Fact]
+		public void TestScreenBannerButtonsReachTheAdPluginAndTheInterstitialCallsBackWhenClosed(){
+			var output = new PlayerRun { Args = "--test-screen" }.Run("wait 3", "gui Destroy Banner", "gui Create Banner",
+				"gui Interstitial Banner", "wait 1", "gui JavaClass Not Found Exception", "wait 1", "show").Replace("\r", "");
+			Assert.Contains("> gui Destroy Banner\n[AdlibBind] banner removed\n> gui Create Banner\n[AdlibBind] banner shown at the bottom\n", output);
+			Assert.Contains("> wait 1\nAdlibHelper.adlibInterstitialLoaded:true\n[AdlibBind] interstitial shown\n", output);
+			Assert.Contains("AdlibHelper.adlibInterstitialClosed\ninterstital ad closed\n", output);
+			Assert.Contains("debug: ", output);
+			Assert.Contains("Exception] UnityEngine.AndroidJavaException: java.lang.ClassNotFoundException: com.dddd.player.udi", output.Split("debug: ")[1]);
+		}
+
+		[Fact]
+		public void AnExceptionTheEngineLogsReachesTheCrashServiceAsUnhandled(){
+			var run = new PlayerRun();
+			var old = new LevelRecords();
+			for (int i = 0; i < 7; i++) old.list.Add(new LevelRecord { locked = false, best = 1 });
+			Assert.True(TableRecord.SaveRecord(run.DataDir + "//Special_records.xml", old, true, true, false));
+			var output = run.Run("wait 1");
+			Assert.Matches("\\[Crittercism\\] unhandled exception \\| (.+) \\| \\1 \\| .*DataMigration", output);
 		}
 
 		[Fact]
@@ -275,7 +299,7 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
-		public void CrashReporterFiltersWhatItGetsAndNeverLetsAFailureEscape(){
+		public void CrashReporterSendsExceptionsByKindAndDropsTheRest(){
 			var go = new GameObject("CrittercismTest");
 			go.SetActive(false);
 			go.AddComponent<CrittercismHelper>().android = new CrittercismHelper.androidKey();
@@ -285,17 +309,12 @@ namespace PriveLio.Tests
 				Application.RegisterLogCallback((m, s, t) => logs.Add(t + " " + m));
 				var unhandled = typeof(CrittercismHelper).GetMethod("_OnUnresolvedExceptionHandler", BindingFlags.NonPublic | BindingFlags.Static);
 				unhandled.Invoke(null, new object[]{ null, null });
-				unhandled.Invoke(null, new object[]{ null, new UnhandledExceptionEventArgs(new Exception("no plugin"), true) });
+				unhandled.Invoke(null, new object[]{ null, new UnhandledExceptionEventArgs(new Exception("ending"), true) });
+				unhandled.Invoke(null, new object[]{ null, new UnhandledExceptionEventArgs(new Exception("going on"), false) });
 				unhandled.Invoke(null, new object[]{ null, new UnhandledExceptionEventArgs("thrown text", false) });
 				CrittercismHelper.LogHandledException(null);
-				CrittercismHelper.LogHandledException(new Exception("handled"));
-				Assert.Equal(2, logs.Count);
-				Assert.Equal("Log Crittercism: Unknown Exception Type: thrown text", logs[0]);
-				Assert.StartsWith("Warning Object reference not set", logs[1]);
-				// Update puts the reporter's log hook back over ours; it drops the exception without its plugin.
-				CrittercismHelper.Update();
-				Debug.LogException(new Exception("after"));
-				Assert.Equal(2, logs.Count);
+				Assert.Equal(new[]{ "Log [Crittercism] unhandled exception |  | ending | ", "Log [Crittercism] handled exception |  | going on | ",
+					"Log Crittercism: Unknown Exception Type: thrown text" }, logs);
 			} finally {
 				Application.RegisterLogCallback(null);
 				Gone(go);

@@ -185,21 +185,42 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
-		public void AScreenRemovesTheAdBannerWhenAnItemChangeMakesTheWalletRich(){
-			const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-			typeof(AdlibHelper).GetField("initialized", flags).SetValue(null, false);
-			var banner = typeof(AdlibHelper).GetField("created", flags);
+		public void TheBannerShowsAtStartAndGoesOnceAdFreeIsBought(){
+			var run = new PlayerRun();
+			var output = run.Run("wait 3").Replace("\r", "");
+			Assert.Matches("\\[AdlibBind\\] Init key adlib-key app ids \\{.*\"ADMOB\":\"admob-id\".*\\}\n(.*\n)*\\[AdlibBind\\] banner shown at the bottom", output);
+
+			Environment.SetEnvironmentVariable("PRIVELIO_DATA", run.DataDir);
+			Restart();
+			var ads = new GameObject("AdlibHelper");
+			ads.SetActive(false);
+			ads.AddComponent<AdlibHelper>().LoadFromString(AdsCrashRestTests.Keys("k"));
+			ads.SetActive(true);
 			var go = new GameObject("LoadingScene");
 			go.SetActive(false);
 			var screen = go.AddComponent<LoadingSceneHandler>();
-			screen.OnEnterScene(null);
-			AdlibHelper.createBanner();
-			Wallet.Gain(Shop("hint_3"));
-			Assert.True((bool)banner.GetValue(null));
-			Wallet.Gain(Shop("shop_bonus"));
-			Assert.False((bool)banner.GetValue(null));
-			screen.OnLeaveScene();
-			UnityEngine.Object.Destroy(go);
+			var logs = new List<string>();
+			Application.RegisterLogCallback((m, s, t) => logs.Add(m));
+			try {
+				EngineHost.Step(1 / 60f);
+				screen.OnEnterScene(null);
+				AdlibHelper.createBanner();
+				Wallet.Gain(Shop("hint_3"));
+				Assert.DoesNotContain("[AdlibBind] banner removed", logs);
+				BillingStore.TestMarkPurchased("privelio.adfree");
+				store.ProcessBuyItem(Shop("AdFree"), false, Vector3.zero);
+				for (int i = 0; i < 30; i++) EngineHost.Step(1 / 60f);
+				Assert.Equal("[AdlibBind] banner removed", logs.Last(l => l.StartsWith("[AdlibBind]")));
+			} finally {
+				Application.RegisterLogCallback(null);
+				screen.OnLeaveScene();
+				UnityEngine.Object.Destroy(go);
+				UnityEngine.Object.Destroy(ads);
+			}
+
+			output = run.Run("wait 3");
+			Assert.Contains("[AdlibBind] Init key adlib-key", output);
+			Assert.DoesNotContain("[AdlibBind] banner shown", output);
 		}
 
 		[Fact]

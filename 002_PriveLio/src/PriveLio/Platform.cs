@@ -24,7 +24,7 @@ namespace PriveLio
 			get
 			{
 				if (_holder == null)
-					_holder = new GameObject("PriveLioPlatform");
+					_holder = new GameObject("__PriveLioPlatform__");
 				return _holder;
 			}
 		}

@@ -14,6 +14,8 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
+		// messages from Java plugins, delivered at the start of the next frame
+		internal static readonly List<Action> posted = new List<Action>();
 		internal static int frame;
 		static readonly Dictionary<(Type, string), List<MethodInfo>> cache = new Dictionary<(Type, string), List<MethodInfo>>();
 
@@ -101,6 +103,9 @@ namespace UnityEngine
 			Input.Advance();
 			GUILayout.pressed = GUILayout.pending;
 			GUILayout.pending = null;
+			var messages = posted.ToArray();
+			posted.Clear();
+			foreach (var m in messages) m();
 			var bs = Behaviours();
 			foreach (var b in bs) if (Runs(b) && !b.started) { b.started = true; Send0(b, "Start"); }
 			foreach (var b in bs) if (Runs(b) && b.started) Send0(b, "Update");

@@ -1,11 +1,10 @@
 // Stand-in for Unity's Application, RuntimePlatform and NetworkReachability (the engine is not available here).
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { Android = 11 }
 
 	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
@@ -17,9 +16,8 @@ namespace UnityEngine
 		// Unity keeps one log callback at a time
 		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
 
-		public static RuntimePlatform platform =>
-			RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
-			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+		// the scripts are the game's Android build
+		public static RuntimePlatform platform => RuntimePlatform.Android;
 
 		public static bool isEditor => false;
 
