@@ -66,8 +66,7 @@ namespace PriveLioPlayer {
 			if (go == null) Console.WriteLine("no button on screen: " + name);
 			else if (btn != null && !btn.enabled) Console.WriteLine("button is disabled: " + name);
 			else if (btn != null){
-				var pos = (s.cam != null ? s.cam : Camera.main).WorldToScreenPoint(go.transform.position);
-				pos.z = 0;
+				var pos = ScreenPos(go, s);
 				EngineHost.SetMouse(pos, true);
 				Frames(1);
 				EngineHost.SetMouse(pos, false);
@@ -92,12 +91,18 @@ namespace PriveLioPlayer {
 					Frames(1);
 					return;
 				}
-				pos = (s.cam != null ? s.cam : Camera.main).WorldToScreenPoint(go.transform.position);
-				pos.z = 0;
+				pos = ScreenPos(go, s);
 			}
 			EngineHost.SetMouse(pos, cmd != "up");
 			Frames(1);
 			if (cmd == "up") Settle();
+		}
+
+		/// <summary>Where the object is on the screen, through the camera of its section.</summary>
+		static Vector3 ScreenPos(GameObject go, Section s){
+			var pos = (s.cam != null ? s.cam : Camera.main).WorldToScreenPoint(go.transform.position);
+			pos.z = 0;
+			return pos;
 		}
 
 		/// <summary>The screen as text: scene, popup, overlays, dialog, then every visible label and sprite.</summary>

@@ -93,7 +93,7 @@ public static class Scene {
 	public static void ShowPopup(string popupName, Action onClose = null){
 		GameObject popup = FindRoot(popupName);
 		// The screen under a popup takes no touches: its camera is off until the popup closes.
-		FindCameraForObject(_popups.Count > 0 ? _popups[_popups.Count - 1].Key : _shown).enabled = false;
+		FindCameraForObject(Top()).enabled = false;
 		_popups.Add(new KeyValuePair<GameObject, Action>(popup, onClose));
 		popup.SetActive(true);
 		((IHandlerBase)popup.GetComponent(typeof(IHandlerBase))).DoDataExchange();
@@ -110,7 +110,7 @@ public static class Scene {
 		_popups.RemoveAt(_popups.Count - 1);
 		((IPopupWnd)top.Key.GetComponent(typeof(IPopupWnd))).OnLeavePopup();
 		top.Key.SetActive(false);
-		FindCameraForObject(_popups.Count > 0 ? _popups[_popups.Count - 1].Key : _shown).enabled = true;
+		FindCameraForObject(Top()).enabled = true;
 		if (null != top.Value)
 			top.Value();
 	}
@@ -131,7 +131,7 @@ public static class Scene {
 		foreach (Transform t in overlay.GetComponentsInChildren<Transform>(true))
 			t.gameObject.layer = show ? 0 : 2;
 		if (show) {
-			GameObject under = overPopup && _popups.Count > 0 ? _popups[_popups.Count - 1].Key : _shown;
+			GameObject under = overPopup ? Top() : _shown;
 			handler.OnEnterUIOveray(FindCameraForObject(under));
 		} else {
 			handler.OnLeaveUIOveray();
@@ -160,6 +160,13 @@ public static class Scene {
 	/// </summary>
 	public static Camera FindCameraForObject(GameObject obj){
 		return FindSceneRoot(obj).transform.Find("cam").GetComponent<Camera>();
+	}
+
+	/// <summary>
+	/// The top popup, else the scene.
+	/// </summary>
+	static GameObject Top(){
+		return _popups.Count > 0 ? _popups[_popups.Count - 1].Key : _shown;
 	}
 
 	static GameObject FindRoot(string name){
