@@ -142,12 +142,12 @@ namespace PriveLio.Tests
 				kit.get("find?all=1", new Dictionary<string, object>{ { "n", 5 }, { "q", "x=y" } }, r => got = r);
 				kit.get("plain", r => got = r);
 				kit.setContentType("application/json");
-				kit.put("item/1", new Dictionary<string, object>{ { "v", "a b" } }, r => got = r);
+				kit.put("item/1", new Dictionary<string, object>{ { "v", "a b" }, { "n", 5 } }, r => got = r);
 				kit.delete("item/1", new Dictionary<string, object>{ { "why", "old" } }, r => got = r);
 				server.Status = 500;
 				kit.post("broken", r => got = r);
 				Assert.Equal(new[]{ "GET /find?all=1&q=x%3Dy |  |  | ", "GET /plain |  |  | ",
-					"PUT /item/1 |  | application/json | v=a+b", "DELETE /item/1 |  | application/json | why=old",
+					"PUT /item/1 |  | application/json | v=a+b&n=5", "DELETE /item/1 |  | application/json | why=old",
 					"POST /broken |  | application/json | " }, server.Seen);
 				Assert.StartsWith("500", Assert.IsType<FBError>(got).error.message);
 			}

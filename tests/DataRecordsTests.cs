@@ -187,6 +187,11 @@ namespace PriveLio.Tests
 			Assert.Equal(4, TableRecord.LoadRecord<LevelRecords>(file, true, true, false).list[0].best);
 			File.Delete(file + ".bak");
 			Assert.Empty(TableRecord.LoadRecord<LevelRecords>(file, true, true, false).list);
+			// a plain record falls back to its plain backup
+			Assert.True(TableRecord.SaveRecord(file, records, true, false, false));
+			File.WriteAllText(file, "<broken");
+			Assert.Equal(4, TableRecord.LoadRecord<LevelRecords>(file, true, false, false).list[0].best);
+			File.Delete(file + ".bak");
 			File.Delete(file);
 		}
 
@@ -201,6 +206,9 @@ namespace PriveLio.Tests
 			Assert.Contains("best=\"6\"", UnityEngine.PlayerPrefs.GetString(name));
 			Assert.Equal(UnityEngine.PlayerPrefs.GetString(name), UnityEngine.PlayerPrefs.GetString(name + ".bak"));
 			Assert.False(File.Exists(path));
+			Assert.Equal(6, TableRecord.LoadRecord<LevelRecords>(path, true, true, true).list[0].best);
+			// a broken record falls back to the backup kept beside it
+			UnityEngine.PlayerPrefs.SetString(name, "<broken");
 			Assert.Equal(6, TableRecord.LoadRecord<LevelRecords>(path, true, true, true).list[0].best);
 			// without the key the MD5 of the whole path is read
 			UnityEngine.PlayerPrefs.DeleteKey(name);

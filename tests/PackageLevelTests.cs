@@ -53,6 +53,10 @@ namespace PriveLio.Tests
 			Assert.DoesNotContain("Package_Bonus", shows[3]);
 			Assert.DoesNotContain("Package_Starter", shows[3]);
 			Assert.Equal(StoreBanner, Banner(shows[3]));
+
+			// an empty purchase id is none: the package is free and listed
+			output = new PlayerRun { LevelData = d => d.packageTables.packages[0].iap = "" }.Run("wait 3", "click PlayGame", "show");
+			Assert.Contains("Package_Starter/score \"0 / 40\"", output);
 		}
 
 		[Fact]
@@ -148,6 +152,13 @@ namespace PriveLio.Tests
 			Assert.Contains("Level_1/textLevel", shows[2]);
 			Assert.DoesNotContain("Level_31", shows[2]);
 			Assert.Contains("\"Getting started\"", shows[2]);
+
+			// pages without a title still have their stops and dots
+			var untitled = new PlayerRun { LevelData = d => d.packageTables.packages[0].levelTables.pages = null }
+				.Run("wait 3", "click PlayGame", "click Package_Starter", "down 400 400", "drag 300 400", "drag 200 400", "up 200 400", "wait 1", "show");
+			Assert.Contains("Level_31/locked", untitled);
+			Assert.DoesNotContain("\"Going further\"", untitled);
+			Assert.Equal(new[] { "[dot] x0.5", "[dot]" }, Regex.Matches(untitled, @"DotWidget\(Clone\) (.*)").Select(m => m.Groups[1].Value.Trim()));
 		}
 
 		[Fact]

@@ -17,7 +17,7 @@ namespace PriveLio.Tests
 	{
 		[Fact]
 		public void AchievementsOpenFromIntroAndAboutTheBannerGoesAndTheBackKeyClosesThem(){
-			var output = new PlayerRun().Run("wait 3", "click achievement", "wait 1", "show", "click btnClose",
+			var output = new PlayerRun().Run("wait 3", "click achievement", "wait 1", "show", "click tabLeaderboard", "wait 1", "click btnClose",
 				"click About", "click Achievement", "wait 1", "key Escape", "show");
 			var steps = output.Split("> ");
 			var shown = steps.First(s => s.StartsWith("show"));
@@ -184,8 +184,8 @@ namespace PriveLio.Tests
 		[Fact]
 		public void AchievementRowsShowCompletedIconPartialFillHiddenTitleAndTheCompletedCount(){
 			Environment.SetEnvironmentVariable("PRIVELIO_DATA", new PlayerRun().DataDir);
-			Social.ReportProgress("Starter_clear", 1.0, null);
-			Social.ReportProgress("clear_10", 0.3, null);
+			Social.ReportProgress("Starter_clear", 100, null);
+			Social.ReportProgress("clear_10", 30, null);
 			var descs = Platform.achievements.Select(d => d.id != "perfect_10" ? d
 				: new AchievementDescription(d.id, d.title, null, d.achievedDescription, d.unachievedDescription, true, d.points)).ToArray();
 			var list = new AchievementList(ui.scrollRoot);
@@ -231,6 +231,23 @@ namespace PriveLio.Tests
 				Assert.Equal("OnEditPopupPlayerName", mine.GetComponentInChildren<UISysFontLabel>().GetComponent<UIButtonMessage>().functionName);
 				Assert.NotNull(mine.Find("name_edit"));
 			} finally { Platform.ShowPopupLeaderboardUI(false); }
+		}
+
+		[Fact]
+		public void ALandscapeGameIsTurnedToPortraitWhileThePanelIsUpAndBackAfterTabSwitches(){
+			Screen.orientation = ScreenOrientation.LandscapeLeft;
+			try {
+				ui.ShowAchievementUI(null);
+				Frames(2);
+				Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+				ui.gameObject.SendMessage("OnOpenLeaderboard", ui.gameObject);
+				Frames(2);
+				PlatformUI.Close();
+				Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+			} finally {
+				PlatformUI.Close();
+				Screen.orientation = ScreenOrientation.Portrait;
+			}
 		}
 
 		[Fact]

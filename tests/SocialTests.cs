@@ -243,7 +243,12 @@ namespace PriveLio.Tests
 		[Fact]
 		public void ACpiRequestGrantsItsRewardOnceAfterTheOtherGameIsInstalledOnThisDevice(){
 			Assert.True(SignIn());
+			ScoreoidSocialPlatform.Instance.RequestCPI("com.first.game", "hint_3");
+			Assert.True(SignIn());
 			ScoreoidSocialPlatform.Instance.RequestCPI("com.other.game", "hint_3");
+			string requests = null;
+			API.getPlayer(Me.id, p => requests = (string)p["cpi_info"]);
+			Assert.Contains("\"com.first.game\":\"requested\"", requests);
 			string own = Platform.Info.bundleIdentifier;
 			Platform.Info.bundleIdentifier = "com.other.game";
 			PlayerPrefs.DeleteKey("ScoreoidAuthentication");

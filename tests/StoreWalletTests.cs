@@ -173,6 +173,18 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
+		public void ACustomPriceLabelForACoinItemNeedsOnlyTheLabelItShows(){
+			var go = new GameObject("hint_coin");
+			var iap = go.AddComponent<IAPInfo>();
+			iap.shopId = "hint_coin";
+			iap.isCustom = true;
+			iap.sysFontLabel2 = new GameObject("sysFontLabel2").AddComponent<tk2dTextMesh>();
+			EngineHost.Step(1 / 60f);
+			Assert.Equal("(10)", iap.sysFontLabel2.text);
+			UnityEngine.Object.Destroy(go);
+		}
+
+		[Fact]
 		public void TheWalletIsRichAndAPackageNoLongerForSaleOnlyWhileItHoldsANonConsumable(){
 			Wallet.Gain(Shop("hint_10"));
 			Assert.False(UncleBill.IsRich);

@@ -51,6 +51,33 @@ namespace PriveLio.Tests
 		}
 
 		[Fact]
+		public void AFreeScrollWindowCoastsOnInTheDirectionOfTheFlick(){
+			var cam = Cam();
+			cam.transform.position = new Vector3(0, 0, -10);
+			var go = new GameObject("scroll");
+			go.SetActive(false);
+			go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
+			var scroll = go.AddComponent<ScrollWindow2>();
+			scroll.viewCamera = cam;
+			scroll.itemRoot = new GameObject("itemRoot");
+			scroll.scrollRange = new Rect(-100, -100, 200, 200);
+			go.SetActive(true);
+			for (int x = 250; x <= 310; x += 10){
+				EngineHost.SetMouse(new Vector3(x, 400, 0), true);
+				EngineHost.Step(1 / 60f);
+			}
+			EngineHost.SetMouse(new Vector3(310, 400, 0), false);
+			EngineHost.Step(1 / 60f);
+			float released = scroll.itemRoot.transform.localPosition.x;
+			Assert.True(released > 0);
+			for (int i = 0; i < 10; i++) EngineHost.Step(1 / 60f);
+			Assert.True(scroll.itemRoot.transform.localPosition.x > released);
+			Object.Destroy(go);
+			Object.Destroy(scroll.itemRoot);
+			Object.Destroy(cam.gameObject);
+		}
+
+		[Fact]
 		public void CircularQueueDropsTheOldestAndPopsTheNewest(){
 			var q = new CircularQuene<int>(3);
 			for (int i = 1; i <= 5; i++) q.Add(i);

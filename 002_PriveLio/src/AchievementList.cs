@@ -116,10 +116,10 @@ public class AchievementList :  GridContainer<IAchievementDescription> {
 					icon.spriteName = "achievement_blank";
 
 					var pcent 	= tfmObj.Find("percent").GetComponent<UILabel>();
-					// percentCompleted is read as a 0..1 fraction here: 0.25 fills a quarter of
-					// the icon and shows "25%".
-					icon.fillAmount = (float)ach.percentCompleted;
-					pcent.text = ( (float)ach.percentCompleted * 100 ).ToString("G7") + "%";
+					// percentCompleted runs from 0 to 100: 25 fills a quarter of the icon and
+					// shows "25%".
+					icon.fillAmount = (float)ach.percentCompleted / 100;
+					pcent.text = ( (float)ach.percentCompleted ).ToString("G7") + "%";
 					pcent.color = new Color32( 245, 131, 35, 255 );
 				}
 			}

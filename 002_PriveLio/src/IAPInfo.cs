@@ -61,7 +61,7 @@ public class IAPInfo : MonoBehaviour
 			// Falls back to column 0 when the item has fewer prices.
 			if( priceIndex >= item.prices.Length ) priceIndex = 0;
 
-			if (item.type == ShopItem.Type.Virtual ) {
+			if (item.type == ShopItem.Type.Virtual && !isCustom ) {
 				sysFontLabel.text = string.Format("(Coin {0})", item.prices[priceIndex].name);
 			} else { 
 				if ( isCustom ) {

@@ -150,9 +150,8 @@ public class LevelSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			dotWidget.SetData( setPos );
 			listDot.Add( dotWidget );
 
-			// The first page without a title ends the loop, so later pages get no scroll anchor or
-			// dot.
-			if( package.levelTables.pages==null || (i > package.levelTables.pages.Length-1) || package.levelTables.pages[i] == null ) break;
+			// A page without a title gets no comment; it keeps its scroll anchor and dot.
+			if( package.levelTables.pages==null || (i > package.levelTables.pages.Length-1) || package.levelTables.pages[i] == null ) continue;
 			
 			PageCommentWidgetHandler comment = Widget.Create<PageCommentWidgetHandler>();
 			comment.transform.parent = scrollView.itemRoot.transform;

@@ -45,7 +45,7 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
 			// Packages with no iap id are always shown; any other appears only when it or
 			// all-packages is owned.
-			if (packages[i].iap != null && Wallet.GetItemCount(packages[i].name) <= 0 && Wallet.GetItemCount(Const.iapAllPackages) <= 0)
+			if (packages[i].iap != null && packages[i].iap.Length > 0 && Wallet.GetItemCount(packages[i].name) <= 0 && Wallet.GetItemCount(Const.iapAllPackages) <= 0)
 			{
 				continue;
 			} 

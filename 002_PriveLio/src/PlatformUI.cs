@@ -455,7 +455,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 		
 		btnAchieveBack.color = Color.black;
 		btnLeaderboardBack.color = Color.clear;
-		ShowAchievementUI( null );
+		ShowAchievementUI( closeCallback );
 	}
 
 	public void SetupAchievementList(){
@@ -496,7 +496,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 		
 		btnAchieveBack.color = Color.clear;
 		btnLeaderboardBack.color = Color.black;
-		ShowLeaderboardUI( null );
+		ShowLeaderboardUI( closeCallback );
 	}
 	
 	public void SetupLeaderboardList(bool animate) {
@@ -1216,7 +1216,9 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 			}
 		}
 		
-		gameScreenOrientation = Screen.orientation;
+		// While the panel is up the game's orientation is already stored and portrait is forced.
+		if (!Instance.IsActive())
+			gameScreenOrientation = Screen.orientation;
 		
 		switch (Screen.orientation)
 		{
@@ -1351,8 +1353,10 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 	void SetupCommon(string titleString) {
 		transform.Find("Common").gameObject.SetActiveRecursively(true);
 		
-		// These handlers are added on every Setup call but removed only once in OnClose, so
-		// opening the panel repeatedly without closing it leaves duplicate handlers attached.
+		// Taken off first, so each handler is attached once however often the panel is set up;
+		// OnClose takes them off.
+		Wallet.itemChangedCallback -= OnItemChanged;
+		Wallet.coinCallback -= OnCoinChanged;
 		Wallet.itemChangedCallback += OnItemChanged;
 		Wallet.coinCallback += OnCoinChanged;
 		

@@ -1020,7 +1020,7 @@ private void _GenerateCell(GameObject obj, Point point)
             for (int i = 1; i < listPoint.Count; ++i)
             {
                 endPoint = listPoint[i];
-                count += Mathf.Abs(startPoint.x - endPoint.x) + Mathf.Abs(startPoint.y - endPoint.y);
+                count += Mathf.Abs(listPoint[i - 1].x - endPoint.x) + Mathf.Abs(listPoint[i - 1].y - endPoint.y);
             }
 
             float waitTime = 0.5f;
@@ -1085,8 +1085,7 @@ private void _GenerateCell(GameObject obj, Point point)
 
     public bool IsComplete()
     {
-        // listHole also contains dummy holes, which adds them to this count.
-        if (listHole.Count / 2 == CalcFlowConnectedCount())
+        if (table.flows.Length == CalcFlowConnectedCount())
             return true;
         else
             return false;

@@ -150,7 +150,7 @@ public class ScrollWindow2 : MonoBehaviour
 			buttonDown = false;
 			OnMouseButtonUp();
 		}
-		else if (cellSize != Vector2.zero && useAccel && Vector3.zero != _samplingVelocity) {
+		else if (useAccel && Vector3.zero != _samplingVelocity) {
 			
 			/// 관성 서비스가 시작되면, 초기속도(= _samplingVelocity)의 20% 를 매 프레임마다 감소
 			_samplingVelocity *= 0.8f;
@@ -162,10 +162,11 @@ public class ScrollWindow2 : MonoBehaviour
 			
 			/// _samplingVelocity 는 초당 속도 이므로 프레임간 간격을 적용
 			// pos: 상대변위
-			Vector3 pos = _samplingVelocity * Time.deltaTime;
+			// Paged content only lets the speed die down; its snap tween moves it.
+			Vector3 pos = cellSize == Vector2.zero ? _samplingVelocity * Time.deltaTime : Vector3.zero;
 			
 			/// 실제 포물선 운동을 계산
-			Vector3 newPos = RecalcBoundary(itemRoot.transform.localPosition - pos - _initPosition);
+			Vector3 newPos = RecalcBoundary(itemRoot.transform.localPosition + pos - _initPosition);
 			itemRoot.transform.localPosition = newPos + _initPosition;
 			
 			float span = Time.time - _samplingTick;

@@ -123,15 +123,16 @@ public class TableRecord {
 						sr.Close();
 					}
 					else {
-						FileStream  fs = File.Open(xmlFile, FileMode.Open, FileAccess.Read);
-						DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-						des.Key = System.Text.Encoding.ASCII.GetBytes("KEY_HERE");
-						des.IV = System.Text.Encoding.ASCII.GetBytes("IV__HERE");
-						CryptoStream cs = new CryptoStream(fs, des.CreateDecryptor(), CryptoStreamMode.Read);
-						StreamReader sr = new StreamReader(cs, System.Text.Encoding.UTF8);
-						xmlData = sr.ReadToEnd();
-						sr.Close();
-						fs.Close();
+						using (FileStream  fs = File.Open(xmlFile, FileMode.Open, FileAccess.Read)) {
+							DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+							des.Key = System.Text.Encoding.ASCII.GetBytes("KEY_HERE");
+							des.IV = System.Text.Encoding.ASCII.GetBytes("IV__HERE");
+							CryptoStream cs = new CryptoStream(fs, des.CreateDecryptor(), CryptoStreamMode.Read);
+							StreamReader sr = new StreamReader(cs, System.Text.Encoding.UTF8);
+							xmlData = sr.ReadToEnd();
+							sr.Close();
+							fs.Close();
+						}
 					}
 				}
 				catch( Exception e ) {
@@ -151,9 +152,9 @@ public class TableRecord {
 			again = true;
 		}
 		// Any failure retries once with ".bak". Passing backup false stops the recursion there.
-		// The backup is always read from a file.
+		// A PlayerPrefs record reads the ".bak" key SaveRecord wrote, else the backup file.
 		if( again == true && backup == true ) {
-			return LoadRecord<T>(xmlFile + ".bak", false, true , false);
+			return LoadRecord<T>(xmlFile + ".bak", false, encrypt , playerPref && PlayerPrefs.HasKey(xmlFile.Replace(Application.persistentDataPath, string.Empty) + ".bak"));
 		}
 		return tables;
 	}

@@ -33,7 +33,7 @@ namespace Data
 
         public static void ResetRecord(this Level _this)
         {
-            if(_this.record.Equals(defaultRecord))
+            if(LevelExtentions.Equals(_this.record, defaultRecord))
                 return;
 
             // Removes the saved entry under the level's key, then replaces the record with a fresh

@@ -82,7 +82,7 @@ namespace PPrefs
 			Achievement achieve = PlayerPrefs.HasKey(key) ? PlayerPrefsSerializer.Load<Achievement>(key) : new Achievement(id, 0.0, false, desc.hidden, DateTime.Now);
 			if (achieve.percentCompleted <= progress)
 			{
-				if (progress >= 1.0)
+				if (progress >= 100.0)
 					achieve.SetCompleted(true);
 				achieve.SetLastReportedDate(DateTime.Now);
 				achieve.percentCompleted = progress;

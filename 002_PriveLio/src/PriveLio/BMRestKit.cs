@@ -72,7 +72,7 @@ namespace PriveLio
                     paramSb = new StringBuilder();
                     foreach (KeyValuePair<string, object> param in parameters)
                     {
-                        paramSb.AppendFormat("{0}{1}={2}", first ? String.Empty : "&", UnityEngine.WWW.EscapeURL(param.Key), UnityEngine.WWW.EscapeURL(param.Value as string));
+                        paramSb.AppendFormat("{0}{1}={2}", first ? String.Empty : "&", UnityEngine.WWW.EscapeURL(param.Key), UnityEngine.WWW.EscapeURL(Convert.ToString(param.Value)));
                         first = false;
                     }
                 }

@@ -137,6 +137,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 		}
 
 		void buildAchievementFromDescription()	{
+			_achievements.Clear();
 			foreach(AchievementDescription achieveInfo in Platform.achievements)	{
 				Achievement achieve = new Achievement();
 				achieve.id = achieveInfo.id;
@@ -154,7 +155,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 			foreach(Achievement achieve in _achievements)	{
 				if(dataTable.ContainsKey(achieve.id))	{
 					achieve.percentCompleted = (double)dataTable[achieve.id];
-					if(achieve.percentCompleted >= 1.0)	{
+					if(achieve.percentCompleted >= 100.0)	{
 						achieve.SetCompleted(true);
 					}
 				}
@@ -172,8 +173,13 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 			}
 
 			foreach(Achievement achieve in _achievements)	{
+				// Less than the progress already made changes nothing.
+				if(achieve.id == id && achieve.percentCompleted > progress)	{
+					Platform.SafeCallback(callback, true);
+					return;
+				}
 				if(achieve.id == id && achieve.percentCompleted <= progress)	{
-					if(progress >= 1.0)	{
+					if(progress >= 100.0)	{
 						achieve.SetCompleted(true);
 					}
 					achieve.SetLastReportedDate(System.DateTime.Now);
@@ -397,6 +403,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 						foreach(Hashtable root in obj) {
 							Hashtable userHash = root["Player"] as Hashtable;
 							UserProfile profile = ParseUser(userHash);
+							_users.RemoveAll(user => user.id == profile.id);
 							_users.Add(profile);
 
 							Hashtable scoreHash = root["Score"] as Hashtable;
@@ -545,9 +552,9 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 
 
 		public void RequestCPI(string gameID, string rewardID)	{			
-			Dictionary<string, string> dataHash = MiniJSON.jsonDecode(_localUser["cpi_info"] as string) as Dictionary<string, string>;
+			Hashtable dataHash = MiniJSON.jsonDecode(_localUser["cpi_info"] as string) as Hashtable;
 			if(dataHash == null)	{
-				dataHash = new Dictionary<string, string>();
+				dataHash = new Hashtable();
 			}
 
 			dataHash[gameID] = "requested";
@@ -566,7 +573,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 				String installKey = PlayerPrefs.GetString("pending_install");
 								
 				API.getPlayerByUID(NativeInterface.DeviceUniqueIdentifier(), delegate(Hashtable userData) {
-					Hashtable dataHash = MiniJSON.jsonDecode(userData["cpi_info"] as string) as Hashtable;
+					Hashtable dataHash = userData == null ? null : MiniJSON.jsonDecode(userData["cpi_info"] as string) as Hashtable;
 
 					if(dataHash != null && dataHash.ContainsKey(installKey))	{
 						String val = (string)dataHash[installKey];
