@@ -178,7 +178,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 					Platform.SafeCallback(callback, true);
 					return;
 				}
-				if(achieve.id == id && achieve.percentCompleted <= progress)	{
+				if(achieve.id == id)	{
 					if(progress >= 100.0)	{
 						achieve.SetCompleted(true);
 					}
