@@ -28,7 +28,7 @@ public class Director : MonoBehaviour {
 		// Runs once at Start, so only buttons already loaded, active or not, get the press sound.
 		UnityEngine.Object[] allButtons = Resources.FindObjectsOfTypeAll(typeof(tk2dButton));
 		foreach (tk2dButton btn in allButtons) {
-			tk2dButtonExtensionsForAudiqoObserver.RegisterAudioObserver(btn, buttonPressSound);
+			tk2dButtonExtensionsForAudioObserver.RegisterAudioObserver(btn, buttonPressSound);
 		}
 
 		// The sfx option is on or off, so volume is either full or muted.

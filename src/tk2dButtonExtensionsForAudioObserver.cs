@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class tk2dButtonExtensionsForAudiqoObserver {
+public static class tk2dButtonExtensionsForAudioObserver {
 	/// <summary>
 	/// Plays clip through AudioObserver whenever the button is pressed down.
 	/// </summary>
