@@ -107,14 +107,13 @@ public sealed class DataBuilder : TypeModel
     /// </summary>
     static Data.Level Read(Data.Level obj, ProtoReader source)
     {
-        Int32 num;
+        Int32 field;
         // ReadFieldHeader returns zero at the end of the current sub-item or stream, which ends
         // the loop.
-        while ((num = source.ReadFieldHeader()) > 0)
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.Level val2;
-            Int32 num2;
-            switch (num)
+            Int32 oldCount;
+            switch (field)
             {
                 default:
                     // Unknown field numbers are skipped, so data that carries extra fields still
@@ -134,15 +133,13 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 3:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
-                    val2 = obj;
                     // Repeated fields merge rather than replace. The entries read here are
                     // appended after whatever flows the target already holds. For example, with
                     // two existing entries and three incoming, the new array has five: the old
                     // ones at indexes 0 and 1 and the new ones at 2 to 4. A second, non-adjacent
                     // run of field 3 in the same message is appended in the same way.
-                    Byte[][] val6 = val2.flows, val5;
-                    List<Byte[]> val3 = new List<Byte[]>();
-                    num2 = source.FieldNumber;
+                    Byte[][] oldFlows = obj.flows, flows;
+                    List<Byte[]> flowList = new List<Byte[]>();
                     // The outer loop has already consumed the first item's header, so the body
                     // runs once before the check. TryReadFieldHeader then consumes only further
                     // headers with this same field number. Any other header is left for the outer
@@ -152,47 +149,40 @@ public sealed class DataBuilder : TypeModel
                         // Passing null makes each flow entry a fresh array. Repeated entries
                         // therefore stay separate instead of being joined like the single byte
                         // fields below.
-                        val3.Add(ProtoReader.AppendBytes(null, source));
-                    } while (source.TryReadFieldHeader(num2));
-                    Byte[][] val8 = val6;
-                    num2 = val6 == null ? 0 : val8.Length;
-                    val5 = new Byte[num2 + val3.Count][];
-                    if (num2 != 0) val6.CopyTo(val5, 0);
-                    val3.CopyTo(val5, num2);
-                    Byte[][] val4;
-                    if ((val4 = val5) != null) val2.flows = val4;
+                        flowList.Add(ProtoReader.AppendBytes(null, source));
+                    } while (source.TryReadFieldHeader(field));
+                    oldCount = oldFlows == null ? 0 : oldFlows.Length;
+                    flows = new Byte[oldCount + flowList.Count][];
+                    if (oldCount != 0) oldFlows.CopyTo(flows, 0);
+                    flowList.CopyTo(flows, oldCount);
+                    obj.flows = flows;
                     break;
                 case 4:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
-                    val2 = obj;
-                    Byte[] val7;
+                    Byte[] bytes;
                     // AppendBytes adds onto the existing array. If field 4 occurs twice, or the
                     // target already has bridge bytes, the result is the old bytes followed by the
                     // new ones, not a replacement. The same holds for block, bend, cross and
                     // color.
-                    if ((val7 = ProtoReader.AppendBytes(obj.bridge, source)) != null) val2.bridge = val7;
+                    if ((bytes = ProtoReader.AppendBytes(obj.bridge, source)) != null) obj.bridge = bytes;
                     break;
                 case 5:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
-                    val2 = obj;
-                    if ((val7 = ProtoReader.AppendBytes(obj.block, source)) != null) val2.block = val7;
+                    if ((bytes = ProtoReader.AppendBytes(obj.block, source)) != null) obj.block = bytes;
                     break;
                 case 6:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
-                    val2 = obj;
-                    if ((val7 = ProtoReader.AppendBytes(obj.bend, source)) != null) val2.bend = val7;
+                    if ((bytes = ProtoReader.AppendBytes(obj.bend, source)) != null) obj.bend = bytes;
                     break;
                 case 7:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
-                    val2 = obj;
-                    if ((val7 = ProtoReader.AppendBytes(obj.cross, source)) != null) val2.cross = val7;
+                    if ((bytes = ProtoReader.AppendBytes(obj.cross, source)) != null) obj.cross = bytes;
                     break;
                 case 100:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), source);
-                    val2 = obj;
                     // For string fields the last occurrence wins. The null check leaves the
                     // previous value in place.
-                    String val; if ((val = source.ReadString()) != null) val2.key = val;
+                    String text; if ((text = source.ReadString()) != null) obj.key = text;
                     break;
             }
         }
@@ -247,16 +237,16 @@ public sealed class DataBuilder : TypeModel
     /// </summary>
     static Data.LevelTables Read(Data.LevelTables obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.LevelTables.Page[] vals2;
-            List<Data.LevelTables.Page> list1;
-            Int32 num2;
-            Data.Level[] vals3;
-            List<Data.Level> list;
+            Data.LevelTables.Page[] oldPages;
+            List<Data.LevelTables.Page> pageList;
+            Int32 oldCount;
+            Data.Level[] oldLevels;
+            List<Data.Level> levelList;
             SubItemToken tok;
-            switch (num)
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables(), source);
@@ -264,46 +254,40 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 1:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables(), source);
-                    Data.LevelTables val6 = obj;
-                    vals2 = val6.pages;
-                    list1 = new List<Data.LevelTables.Page>();
-                    num2 = source.FieldNumber;
+                    oldPages = obj.pages;
+                    pageList = new List<Data.LevelTables.Page>();
                     do
                     {
                         tok = ProtoReader.StartSubItem(source);
                         // Each element of a repeated sub-message is read into a fresh object,
                         // because default is null. Elements are never merged with existing ones;
                         // only the array is extended.
-                        list1.Add(Read(default(Data.LevelTables.Page), source));
+                        pageList.Add(Read(default(Data.LevelTables.Page), source));
                         ProtoReader.EndSubItem(tok, source);
-                    } while (source.TryReadFieldHeader(num2));
-                    Data.LevelTables.Page[] val3 = vals2, val5;
-                    num2 = vals2 == null ? 0 : val3.Length;
-                    val5 = new Data.LevelTables.Page[num2 + list1.Count];
-                    if (num2 != 0) vals2.CopyTo(val5, 0);
-                    list1.CopyTo(val5, num2);
-                    Data.LevelTables.Page[] val7;
-                    if ((val7 = val5) != null) val6.pages = val7;
+                    } while (source.TryReadFieldHeader(field));
+                    Data.LevelTables.Page[] pages;
+                    oldCount = oldPages == null ? 0 : oldPages.Length;
+                    pages = new Data.LevelTables.Page[oldCount + pageList.Count];
+                    if (oldCount != 0) oldPages.CopyTo(pages, 0);
+                    pageList.CopyTo(pages, oldCount);
+                    obj.pages = pages;
                     break;
                 case 2:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables(), source);
-                    val6 = obj;
-                    vals3 = val6.levels;
-                    list = new List<Data.Level>();
-                    num2 = source.FieldNumber;
+                    oldLevels = obj.levels;
+                    levelList = new List<Data.Level>();
                     do
                     {
                         tok = ProtoReader.StartSubItem(source);
-                        list.Add(Read(default(Data.Level), source));
+                        levelList.Add(Read(default(Data.Level), source));
                         ProtoReader.EndSubItem(tok, source);
-                    } while (source.TryReadFieldHeader(num2));
-                    Data.Level[] val8 = vals3, val9;
-                    num2 = vals3 == null ? 0 : val8.Length;
-                    val9 = new Data.Level[num2 + list.Count];
-                    if (num2 != 0) vals3.CopyTo(val9, 0);
-                    list.CopyTo(val9, num2);
-                    Data.Level[] val10;
-                    if ((val10 = val9) != null) val6.levels = val10;
+                    } while (source.TryReadFieldHeader(field));
+                    Data.Level[] levels;
+                    oldCount = oldLevels == null ? 0 : oldLevels.Length;
+                    levels = new Data.Level[oldCount + levelList.Count];
+                    if (oldCount != 0) oldLevels.CopyTo(levels, 0);
+                    levelList.CopyTo(levels, oldCount);
+                    obj.levels = levels;
                     break;
             }
         }
@@ -338,11 +322,10 @@ public sealed class DataBuilder : TypeModel
     }
     static Data.LevelTables.Page Read(Data.LevelTables.Page obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.LevelTables.Page val;
-            switch (num)
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
@@ -354,13 +337,11 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 2:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
-                    val = obj;
-                    String val2; if ((val2 = source.ReadString()) != null) val.title = val2;
+                    String text; if ((text = source.ReadString()) != null) obj.title = text;
                     break;
                 case 3:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.LevelTables.Page(), source);
-                    val = obj;
-                    if ((val2 = source.ReadString()) != null) val.comment = val2;
+                    if ((text = source.ReadString()) != null) obj.comment = text;
                     break;
             }
         }
@@ -385,11 +366,11 @@ public sealed class DataBuilder : TypeModel
     }
     static Data.Options Read(Data.Options obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
 
-            switch (num)
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Options(), source);
@@ -397,8 +378,7 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 100:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Options(), source);
-                    Data.Options val1 = obj;
-                    String val; if ((val = source.ReadString()) != null) val1.key = val;
+                    String text; if ((text = source.ReadString()) != null) obj.key = text;
                     break;
             }
         }
@@ -500,18 +480,17 @@ public sealed class DataBuilder : TypeModel
     /// </summary>
     static Data.Package Read(Data.Package obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.Package val4;
-            String val;
-            Byte[] val5;
-            Data.LevelTables val6;
+            String text;
+            Byte[] bytes;
+            Data.LevelTables levelTables;
             SubItemToken tok;
-            Data.TimeAttack[] vals;
-            List<Data.TimeAttack> list;
-            Int32 num2;
-            switch (num)
+            Data.TimeAttack[] oldTimeAttacks;
+            List<Data.TimeAttack> timeAttackList;
+            Int32 oldCount;
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
@@ -523,38 +502,31 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 2:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val = source.ReadString()) != null) val4.name = val;
+                    if ((text = source.ReadString()) != null) obj.name = text;
                     break;
                 case 3:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val = source.ReadString()) != null) val4.display = val;
+                    if ((text = source.ReadString()) != null) obj.display = text;
                     break;
                 case 4:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val = source.ReadString()) != null) val4.description = val;
+                    if ((text = source.ReadString()) != null) obj.description = text;
                     break;
                 case 5:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val5 = ProtoReader.AppendBytes(obj.color, source)) != null) val4.color = val5;
+                    if ((bytes = ProtoReader.AppendBytes(obj.color, source)) != null) obj.color = bytes;
                     break;
                 case 6:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val = source.ReadString()) != null) val4.clear = val;
+                    if ((text = source.ReadString()) != null) obj.clear = text;
                     break;
                 case 7:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val = source.ReadString()) != null) val4.perfect = val;
+                    if ((text = source.ReadString()) != null) obj.perfect = text;
                     break;
                 case 8:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val = source.ReadString()) != null) val4.iap = val;
+                    if ((text = source.ReadString()) != null) obj.iap = text;
                     break;
                 case 9:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
@@ -562,40 +534,35 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 11:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
                     tok = ProtoReader.StartSubItem(source);
                     // A single nested message merges into the existing instance. Passing
                     // obj.levelTables lets its fields be updated in place, and repeated fields
                     // inside it are appended as described for flows. Without an existing instance,
                     // Read creates one.
-                    val6 = Read(obj.levelTables, source);
+                    levelTables = Read(obj.levelTables, source);
                     ProtoReader.EndSubItem(tok, source);
-                    if (val6 != null) val4.levelTables = val6;
+                    if (levelTables != null) obj.levelTables = levelTables;
                     break;
                 case 12:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    vals = val4.timeAttack;
-                    list = new List<Data.TimeAttack>();
-                    num2 = source.FieldNumber;
+                    oldTimeAttacks = obj.timeAttack;
+                    timeAttackList = new List<Data.TimeAttack>();
                     do
                     {
                         tok = ProtoReader.StartSubItem(source);
-                        list.Add(Read(default(Data.TimeAttack), source));
+                        timeAttackList.Add(Read(default(Data.TimeAttack), source));
                         ProtoReader.EndSubItem(tok, source);
-                    } while (source.TryReadFieldHeader(num2));
-                    Data.TimeAttack[] val8 = vals, val9;
-                    num2 = vals == null ? 0 : val8.Length;
-                    val9 = new Data.TimeAttack[num2 + list.Count];
-                    if (num2 != 0) vals.CopyTo(val9, 0);
-                    list.CopyTo(val9, num2);
-                    Data.TimeAttack[] val10;
-                    if ((val10 = val9) != null) val4.timeAttack = val10;
+                    } while (source.TryReadFieldHeader(field));
+                    Data.TimeAttack[] timeAttacks;
+                    oldCount = oldTimeAttacks == null ? 0 : oldTimeAttacks.Length;
+                    timeAttacks = new Data.TimeAttack[oldCount + timeAttackList.Count];
+                    if (oldCount != 0) oldTimeAttacks.CopyTo(timeAttacks, 0);
+                    timeAttackList.CopyTo(timeAttacks, oldCount);
+                    obj.timeAttack = timeAttacks;
                     break;
                 case 100:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), source);
-                    val4 = obj;
-                    if ((val = source.ReadString()) != null) val4.key = val;
+                    if ((text = source.ReadString()) != null) obj.key = text;
                     break;
             }
         }
@@ -635,11 +602,10 @@ public sealed class DataBuilder : TypeModel
     }
     static Data.PackageAchievement Read(Data.PackageAchievement obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.PackageAchievement val;
-            switch (num)
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
@@ -651,18 +617,15 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 2:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
-                    val = obj;
-                    String val1; if ((val1 = source.ReadString()) != null) val.clear = val1;
+                    String text; if ((text = source.ReadString()) != null) obj.clear = text;
                     break;
                 case 3:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
-                    val = obj;
-                    if ((val1 = source.ReadString()) != null) val.perfect = val1;
+                    if ((text = source.ReadString()) != null) obj.perfect = text;
                     break;
                 case 100:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageAchievement(), source);
-                    val = obj;
-                    if ((val1 = source.ReadString()) != null) val.key = val1;
+                    if ((text = source.ReadString()) != null) obj.key = text;
                     break;
             }
         }
@@ -736,16 +699,16 @@ public sealed class DataBuilder : TypeModel
     /// </summary>
     static Data.PackageTables Read(Data.PackageTables obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.Package[] vals5, vals;
-            List<Data.Package> list1;
-            Int32 num2;
-            Data.PackageAchievement[] vals2;
-            List<Data.PackageAchievement> list;
+            Data.Package[] oldTrialPackages, oldPackages;
+            List<Data.Package> packageList;
+            Int32 oldCount;
+            Data.PackageAchievement[] oldAchievements;
+            List<Data.PackageAchievement> achievementList;
             SubItemToken tok;
-            switch (num)
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
@@ -753,68 +716,58 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 1:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
-                    Data.PackageTables val6 = obj;
-                    vals = val6.packages;
-                    list1 = new List<Data.Package>();
-                    num2 = source.FieldNumber;
+                    oldPackages = obj.packages;
+                    packageList = new List<Data.Package>();
                     do
                     {
                         tok = ProtoReader.StartSubItem(source);
-                        list1.Add(Read(default(Data.Package), source));
+                        packageList.Add(Read(default(Data.Package), source));
                         ProtoReader.EndSubItem(tok, source);
-                    } while (source.TryReadFieldHeader(num2));
-                    Data.Package[] val3 = vals, val7;
-                    num2 = vals == null ? 0 : val3.Length;
-                    val7 = new Data.Package[num2 + list1.Count];
-                    if (num2 != 0) vals.CopyTo(val7, 0);
-                    list1.CopyTo(val7, num2);
-                    Data.Package[] val8;
-                    if ((val8 = val7) != null) val6.packages = val8;
+                    } while (source.TryReadFieldHeader(field));
+                    Data.Package[] packages;
+                    oldCount = oldPackages == null ? 0 : oldPackages.Length;
+                    packages = new Data.Package[oldCount + packageList.Count];
+                    if (oldCount != 0) oldPackages.CopyTo(packages, 0);
+                    packageList.CopyTo(packages, oldCount);
+                    obj.packages = packages;
                     break;
                 case 2:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
-                    val6 = obj;
-                    vals5 = val6.trialPackages;
-                    list1 = new List<Data.Package>();
-                    num2 = source.FieldNumber;
+                    oldTrialPackages = obj.trialPackages;
+                    packageList = new List<Data.Package>();
                     do
                     {
                         tok = ProtoReader.StartSubItem(source);
-                        list1.Add(Read(default(Data.Package), source));
+                        packageList.Add(Read(default(Data.Package), source));
                         ProtoReader.EndSubItem(tok, source);
-                    } while (source.TryReadFieldHeader(num2));
-                    Data.Package[] val9 = vals5, val10;
-                    num2 = vals5 == null ? 0 : val9.Length;
-                    val10 = new Data.Package[num2 + list1.Count];
-                    if (num2 != 0) vals5.CopyTo(val10, 0);
-                    list1.CopyTo(val10, num2);
-                    Data.Package[] val11;
-                    if ((val11 = val10) != null) val6.trialPackages = val11;
+                    } while (source.TryReadFieldHeader(field));
+                    Data.Package[] trialPackages;
+                    oldCount = oldTrialPackages == null ? 0 : oldTrialPackages.Length;
+                    trialPackages = new Data.Package[oldCount + packageList.Count];
+                    if (oldCount != 0) oldTrialPackages.CopyTo(trialPackages, 0);
+                    packageList.CopyTo(trialPackages, oldCount);
+                    obj.trialPackages = trialPackages;
                     break;
                 case 3:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
-                    val6 = obj;
-                    vals2 = val6.achievements;
-                    list = new List<Data.PackageAchievement>();
-                    num2 = source.FieldNumber;
+                    oldAchievements = obj.achievements;
+                    achievementList = new List<Data.PackageAchievement>();
                     do
                     {
                         tok = ProtoReader.StartSubItem(source);
-                        list.Add(Read(default(Data.PackageAchievement), source));
+                        achievementList.Add(Read(default(Data.PackageAchievement), source));
                         ProtoReader.EndSubItem(tok, source);
-                    } while (source.TryReadFieldHeader(num2));
-                    Data.PackageAchievement[] val12 = vals2, val13;
-                    num2 = vals2 == null ? 0 : val12.Length;
-                    val13 = new Data.PackageAchievement[num2 + list.Count];
-                    if (num2 != 0) vals2.CopyTo(val13, 0);
-                    list.CopyTo(val13, num2);
-                    Data.PackageAchievement[] val14;
-                    if ((val14 = val13) != null) val6.achievements = val14;
+                    } while (source.TryReadFieldHeader(field));
+                    Data.PackageAchievement[] achievements;
+                    oldCount = oldAchievements == null ? 0 : oldAchievements.Length;
+                    achievements = new Data.PackageAchievement[oldCount + achievementList.Count];
+                    if (oldCount != 0) oldAchievements.CopyTo(achievements, 0);
+                    achievementList.CopyTo(achievements, oldCount);
+                    obj.achievements = achievements;
                     break;
                 case 100:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageTables(), source);
-                    val6 = obj;
-                    String val; if ((val = source.ReadString()) != null) val6.key = val;
+                    String text; if ((text = source.ReadString()) != null) obj.key = text;
                     break;
             }
         }
@@ -852,14 +805,13 @@ public sealed class DataBuilder : TypeModel
     /// </summary>
     static Data.Root Read(Data.Root obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.Root val1;
-            Data.Options val2;
+            Data.Options options;
             SubItemToken tok;
-            Data.PackageTables val;
-            switch (num)
+            Data.PackageTables packageTables;
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), source);
@@ -867,21 +819,19 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 1:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), source);
-                    val1 = obj;
                     tok = ProtoReader.StartSubItem(source);
                     // Passing the existing options lets a repeated field 1 update one Options
                     // instead of replacing it.
-                    val2 = Read(obj.options, source);
+                    options = Read(obj.options, source);
                     ProtoReader.EndSubItem(tok, source);
-                    if (val2 != null) val1.options = val2;
+                    if (options != null) obj.options = options;
                     break;
                 case 2:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), source);
-                    val1 = obj;
                     tok = ProtoReader.StartSubItem(source);
-                    val = Read(obj.packageTables, source);
+                    packageTables = Read(obj.packageTables, source);
                     ProtoReader.EndSubItem(tok, source);
-                    if (val != null) val1.packageTables = val;
+                    if (packageTables != null) obj.packageTables = packageTables;
                     break;
             }
         }
@@ -921,11 +871,10 @@ public sealed class DataBuilder : TypeModel
     }
     static Data.TimeAttack Read(Data.TimeAttack obj, ProtoReader source)
     {
-        Int32 num;
-        while ((num = source.ReadFieldHeader()) > 0)
+        Int32 field;
+        while ((field = source.ReadFieldHeader()) > 0)
         {
-            Data.TimeAttack val;
-            switch (num)
+            switch (field)
             {
                 default:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
@@ -933,13 +882,11 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 1:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
-                    val = obj;
-                    String val1; if ((val1 = source.ReadString()) != null) val.name = val1;
+                    String text; if ((text = source.ReadString()) != null) obj.name = text;
                     break;
                 case 2:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
-                    val = obj;
-                    if ((val1 = source.ReadString()) != null) val.title = val1;
+                    if ((text = source.ReadString()) != null) obj.title = text;
                     break;
                 case 3:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
@@ -947,8 +894,7 @@ public sealed class DataBuilder : TypeModel
                     break;
                 case 100:
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.TimeAttack(), source);
-                    val = obj;
-                    if ((val1 = source.ReadString()) != null) val.key = val1;
+                    if ((text = source.ReadString()) != null) obj.key = text;
                     break;
             }
         }
