@@ -60,7 +60,7 @@ public class BoardSizePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd {
 			return;
 		}
 			
-		DataContainer<Data.Root>.Data.currentTimeAttackPacakge = DataContainer<Data.Root>.Data.packageTables.trialPackages[index];
+		DataContainer<Data.Root>.Data.currentTimeAttackPackage = DataContainer<Data.Root>.Data.packageTables.trialPackages[index];
 		// The chosen index is stored in the record and saved, so it persists between sessions.
 		DataContainer<Data.Root>.Data.packageTables.record.trialPackage = index;
 		DataContainer<Data.Root>.Data.packageTables.SaveContext();

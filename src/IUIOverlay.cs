@@ -4,6 +4,6 @@ using UnityEngine;
 /// Overlay handler (top menus); on enter it gets the camera of the screen it is shown over.
 /// </summary>
 public interface IUIOverlay {
-	void OnEnterUIOveray(Camera camera);
-	void OnLeaveUIOveray();
+	void OnEnterUIOverlay(Camera camera);
+	void OnLeaveUIOverlay();
 }

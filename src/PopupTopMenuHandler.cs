@@ -4,7 +4,7 @@ public class PopupTopMenuHandler : MonoBehaviour, IHandlerBase, IUIOverlay {
 
 
     /// <summary>
-    /// Captured in Awake so OnLeaveUIOveray can put the buttons back on the main camera after an
+    /// Captured in Awake so OnLeaveUIOverlay can put the buttons back on the main camera after an
     /// overlay lent them another one.
     /// </summary>
     private Camera defaultCamera;
@@ -25,11 +25,11 @@ public class PopupTopMenuHandler : MonoBehaviour, IHandlerBase, IUIOverlay {
     #endregion
 
     #region implemented abstract members of IUIOverlay
-    public void OnEnterUIOveray(Camera camera) {
+    public void OnEnterUIOverlay(Camera camera) {
         SetCamera(camera);
     }
 
-    public void OnLeaveUIOveray() {
+    public void OnLeaveUIOverlay() {
         // Hidden on leave, so the next showing starts without the close button until showCloseBtn
         // is called.
         hideCloseBtn();
@@ -38,17 +38,17 @@ public class PopupTopMenuHandler : MonoBehaviour, IHandlerBase, IUIOverlay {
     #endregion
     public void hideCloseBtn(){
         // Requires children named "closepopup" and "back"; FindChild yields null otherwise.
-        var btns=transform.FindChild("closepopup").gameObject;
-        var backObj = transform.FindChild("back").localPosition;
-        btns.SetActive(false);
+        var closeButton=transform.FindChild("closepopup").gameObject;
+        var backPosition = transform.FindChild("back").localPosition;
+        closeButton.SetActive(false);
  
     }
     public void showCloseBtn(){
         Debug.Log ("showCloseBtn called (jdoe)");
-        var btns=transform.FindChild("closepopup").gameObject;
-        var backObj = transform.FindChild("back").localPosition;
-        btns.SetActive (true);
-        Debug.Log ("mObj Active : (jdoe)  after run active true vector 3 (back ) "+backObj+"........ btn vec"+btns.transform.localPosition);
+        var closeButton=transform.FindChild("closepopup").gameObject;
+        var backPosition = transform.FindChild("back").localPosition;
+        closeButton.SetActive (true);
+        Debug.Log ("mObj Active : (jdoe)  after run active true vector 3 (back ) "+backPosition+"........ btn vec"+closeButton.transform.localPosition);
     }
 
     /// <summary>

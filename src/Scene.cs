@@ -132,9 +132,9 @@ public static class Scene {
 			t.gameObject.layer = show ? 0 : 2;
 		if (show) {
 			GameObject under = overPopup ? Top() : _shown;
-			handler.OnEnterUIOveray(FindCameraForObject(under));
+			handler.OnEnterUIOverlay(FindCameraForObject(under));
 		} else {
-			handler.OnLeaveUIOveray();
+			handler.OnLeaveUIOverlay();
 		}
 	}
 

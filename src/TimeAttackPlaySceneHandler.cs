@@ -81,7 +81,7 @@ public class TimeAttackPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScen
 
     void GameStart()
     {
-        Package		package = DataContainer<Data.Root>.Data.currentTimeAttackPacakge;
+        Package		package = DataContainer<Data.Root>.Data.currentTimeAttackPackage;
         Data.TimeAttack timeAttack = package.currentTimeAttack;
 
         gameOver 			= false;
@@ -95,7 +95,7 @@ public class TimeAttackPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScen
 
     void GameOver()
     {
-        Package		package = DataContainer<Data.Root>.Data.currentTimeAttackPacakge;
+        Package		package = DataContainer<Data.Root>.Data.currentTimeAttackPackage;
         Data.TimeAttack timeAttack = package.currentTimeAttack;
 
         gameOver 			= true;
@@ -130,7 +130,7 @@ public class TimeAttackPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScen
 
     public void OnBtnNextLevel(GameObject obj)
     {
-        Package		package 	= DataContainer<Data.Root>.Data.currentTimeAttackPacakge;
+        Package		package 	= DataContainer<Data.Root>.Data.currentTimeAttackPackage;
         Data.Level	lastTable 	= DataContainer<Data.Root>.Data.currentTimeAttackLevel;
         
         int			count 		= package.levelTables.levels.Length;
@@ -232,8 +232,8 @@ public class TimeAttackPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScen
 
         // Flows / Connect Count
         {
-            int     remainFlowConnectCount  = puzzleCtrl.CalcFlowConnectedCount();
-            string  content 	= string.Format("{0}/{1}", remainFlowConnectCount, table.flows.Length);
+            int     flowConnectCount  = puzzleCtrl.CalcFlowConnectedCount();
+            string  content 	= string.Format("{0}/{1}", flowConnectCount, table.flows.Length);
             if (textFlows.text != content)
             {
                 textFlows.text	= content;

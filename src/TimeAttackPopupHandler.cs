@@ -30,7 +30,7 @@ public class TimeAttackPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
     public void DoDataExchange()
     {
-        var currentPackage = DataContainer<Data.Root>.Data.currentTimeAttackPacakge;
+        var currentPackage = DataContainer<Data.Root>.Data.currentTimeAttackPackage;
         var timeAttack = currentPackage.currentTimeAttack;
         // A negative record count means no best yet and shows "-".
         Form_ui_labelBest_textBest.text = timeAttack.record.count < 0 ? "-" : "" + timeAttack.record.count;

@@ -51,7 +51,7 @@ public class TimeAttackSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
     public void RecalcLayout()
     {
-        Package		package = DataContainer<Data.Root>.Data.currentTimeAttackPacakge;
+        Package		package = DataContainer<Data.Root>.Data.currentTimeAttackPackage;
         if (ui_btnBoardSize_textSize.text != package.name)
         {
             ui_btnBoardSize_textSize.text = package.name;
@@ -72,10 +72,10 @@ public class TimeAttackSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         // obj is expected to be one row's button; its index selects the same entry RecalcLayout
         // gave that row.
         int index = System.Array.FindIndex(timeAttackRecordCtrls, item => item.btn.gameObject == obj);
-        Data.TimeAttack timeAttack = DataContainer<Data.Root>.Data.currentTimeAttackPacakge.timeAttack[index];
+        Data.TimeAttack timeAttack = DataContainer<Data.Root>.Data.currentTimeAttackPackage.timeAttack[index];
         // Stored before the scene change because GameStart in the play scene reads
         // currentTimeAttack.
-        DataContainer<Data.Root>.Data.currentTimeAttackPacakge.currentTimeAttack = timeAttack;
+        DataContainer<Data.Root>.Data.currentTimeAttackPackage.currentTimeAttack = timeAttack;
 
         Scene.ChangeTo("TimeAttackPlayScene", 0.5f);
     }

@@ -20,11 +20,11 @@ public class TopMenuHandler : MonoBehaviour, IHandlerBase, IUIOverlay {
 	#endregion
 
 	#region implemented abstract members of IUIOverlay
-	public void OnEnterUIOveray(Camera camera) {
+	public void OnEnterUIOverlay(Camera camera) {
 		SetCamera(camera);
 	}
 	
-	public void OnLeaveUIOveray() {
+	public void OnLeaveUIOverlay() {
 		SetCamera(defaultCamera);
 	}
 	#endregion

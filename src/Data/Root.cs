@@ -6,7 +6,7 @@ namespace Data {
 		public Level currentLevel;
 		public Level currentTimeAttackLevel;
 		public Package currentPackage;
-		public Package currentTimeAttackPacakge;
+		public Package currentTimeAttackPackage;
 
 		/// <summary>
 		/// Loads every saved record (DataContainer calls this once the data is read).
@@ -14,7 +14,7 @@ namespace Data {
 		public void LoadContext() {
 			options.LoadContext();
 			packageTables.LoadContext();
-			currentTimeAttackPacakge = packageTables.trialPackages[packageTables.record.trialPackage];
+			currentTimeAttackPackage = packageTables.trialPackages[packageTables.record.trialPackage];
 		}
 
 		/// <summary>
