@@ -149,9 +149,7 @@ public class Cell : MonoBehaviour
 	public void SetData(int width, int height, Point point)
 	{
 		this.point = point;
-		var cx = point.x;
-		var cy = point.y;
-		name = string.Format("Cell_{0}_{1}", cx, cy);
+		name = string.Format("Cell_{0}_{1}", point.x, point.y);
 	}
 
 	/// <summary>

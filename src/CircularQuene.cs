@@ -2,11 +2,11 @@ using System.Collections.Generic;
 
 public class CircularQuene<T> : List<T>
 {
-    int count;
+    int maxCount;
 
     public CircularQuene(int maxCount)
     {
-        this.count = maxCount;
+        this.maxCount = maxCount;
     }
 
     /// <summary>
@@ -17,7 +17,7 @@ public class CircularQuene<T> : List<T>
     {
         base.Add(variable);
 
-        if (this.Count > count)
+        if (this.Count > maxCount)
         {
             RemoveAt(0);
         }
@@ -25,8 +25,8 @@ public class CircularQuene<T> : List<T>
 
     public int MaxCount
     {
-        get { return count; }
-        set { count = value; }
+        get { return maxCount; }
+        set { maxCount = value; }
     }
 
     /// <summary>

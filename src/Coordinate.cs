@@ -59,7 +59,7 @@ public class Coordinate
 	//Point를 world좌표 변경
 	public static Vector3 PuzzleToWorld(Point point)
 	{
-		return PuzzleToWorld((float)point.x, (float)point.y);
+		return PuzzleToWorld(point.x, point.y);
 	}
 
 	public static Vector3 PuzzleToWorld(float x, float y)

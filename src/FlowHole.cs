@@ -87,11 +87,10 @@ public class FlowHole : MonoBehaviour
 		{
 				Color value = color;
 				// Picks a text color code by brightness: a channel sum above 1.5 counts as light.
-				float fLength = value.r + value.g + value.b;
+				float brightness = value.r + value.g + value.b;
 				// Flow 0 is 'A', 1 is 'B', and so on.
 				char label = (char)('A' + flowIndex);
-				string text = (fLength > 1.5f ? "^1" : "^0") + label;
-				return text;
+				return (brightness > 1.5f ? "^1" : "^0") + label;
 		}
 
 		public void SetLabel(int flowIndex, bool showLabel= true)
@@ -104,8 +103,7 @@ public class FlowHole : MonoBehaviour
 						return;
 				}
 
-				string text = FlowLabelText(flowIndex);
-				textLabel.text = text;
+				textLabel.text = FlowLabelText(flowIndex);
 				textLabel.Commit();
 		}
 

@@ -40,10 +40,10 @@ public class HintCtrl : MonoBehaviour
 			return ;
 		}
 
-		int coin = item.count;
+		int count = item.count;
 
 		// Zero shows "+" as a buy prompt; e.g. 3 shows "3 x".
-		textHints.text = string.Format ("{0}", (coin) == 0 ? "+" : coin.ToString () + " x");
+		textHints.text = string.Format ("{0}", count == 0 ? "+" : count.ToString () + " x");
 		textHints.Commit ();
 	}
 	

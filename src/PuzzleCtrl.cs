@@ -198,8 +198,7 @@ private void _GenerateCell(GameObject obj, Point point)
             cell.transform.parent = parentItems.transform;
             cell.SetData(width, height, point);
 
-            var localPos = Coordinate.PuzzleToWorld(point);
-            cell.transform.localPosition = localPos;
+            cell.transform.localPosition = Coordinate.PuzzleToWorld(point);
             cell.transform.localScale = Vector3.one;
 
             // The map slot is filled here. The normal-cell pass only fills slots that are still
@@ -285,8 +284,7 @@ private void _GenerateCell(GameObject obj, Point point)
         for (int i = 0; i < listPointPair.Count; i++)
         {
             var p = listPointPair[i];
-            int x = p.x, y = p.y;
-            var cell = this.map[x, y];
+            var cell = this.map[p.x, p.y];
 
             var obj = prefabs.recycleHole.nextFree;
             FlowHole hole = obj.GetComponent<FlowHole>();
@@ -348,11 +346,10 @@ private void _GenerateCell(GameObject obj, Point point)
 
     private void GenerateDummyPoint()
     {
-        // This is the same list as listHole, so dummy holes are appended after all pair holes.
-        // Index-based pair lookups therefore stay within the first 2 × flow-count entries.
-        var listFlowHole = listHole;
+        // Dummy holes are appended to listHole after all pair holes, so index-based pair lookups
+        // stay within the first 2 × flow-count entries.
 
-        int loopCount = 0;
+        int dummyIndex = 0;
         for (int i = 0; i < listCell.Count; i++)
         {
             var cell = listCell[i];
@@ -361,14 +358,14 @@ private void _GenerateCell(GameObject obj, Point point)
             var obj = prefabs.recycleHoleDummy.nextFree;
             FlowHole hole = obj.GetComponent<FlowHole>();
             hole.Init();
-            listFlowHole.Add(hole);
+            listHole.Add(hole);
 
             hole.transform.parent = parentItems.transform;
 
-            // Dummies take the last palette colour. loopCount numbers them 1, 2, … in cell order.
+            // Dummies take the last palette colour. dummyIndex numbers them 1, 2, … in cell order.
             int flowIndex = Data.Const.FlowColors.Length - 1;
-            loopCount++;
-            hole.SetData(cell, flowIndex, null, loopCount);
+            dummyIndex++;
+            hole.SetData(cell, flowIndex, null, dummyIndex);
 
             List<int> labels = new List<int>();
             foreach (var flowHole in cell.listFlowHole)
@@ -429,26 +426,26 @@ private void _GenerateCell(GameObject obj, Point point)
 
     private void Refresh(PuzzleData.Path path, FlowHole flowHole)
     {
-        bool enableBg = true;
-        // A stored path is drawn as transient, unlike the line currently being dragged.
-        bool transient = (object)path != currentPath;
+        bool showPath = true;
+        // A stored path shows its background, unlike the line currently being dragged.
+        bool showBg = path != currentPath;
         Cell prevCell = null;
         foreach (var iter in path)
         {
             // still not connected case
-            if (enableBg) if ((object)path != currentPath)
+            if (showPath) if (path != currentPath)
                 {
                     if (currentPath.IndexOf(iter) >= 0)
                     {
                         if (!iter.isMultiHole && iter.type == Cell.eType.NORMAL)
-                            enableBg = false;
+                            showPath = false;
                     }
                 }
 
-            iter.SetRenderInfo(prevCell, flowHole, enableBg, transient);
+            iter.SetRenderInfo(prevCell, flowHole, showPath, showBg);
             if (null != prevCell)
             {
-                prevCell.SetRenderInfo(iter, flowHole, enableBg, transient);
+                prevCell.SetRenderInfo(iter, flowHole, showPath, showBg);
             }
 
             prevCell = iter;
