@@ -20,7 +20,6 @@ public class ClearPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd {
 
 		int lvlIdx = lvl.num;
 		Debug.Log("index : " + lvlIdx + " // count : " + DataContainer<Data.Root>.Data.packageTables.achievements[pkg.num] + "packagenum" + pkg.num);
-		var ac = DataContainer<Data.Root>.Data.packageTables.achievements[pkg.num];
 		GameObject textObj = Form_ui_btnNextLevel.gameObject.transform.parent.FindChild("title").gameObject;
 		// A best of 0 means no recorded result. Perfect needs a recorded best no higher than the
 		// number of flows.

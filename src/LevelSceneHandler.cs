@@ -146,7 +146,7 @@ public class LevelSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			dotWidget.transform.parent = parentScrollPages.transform;
 			// Centres the dots on 0, 0.7 apart: with 3 pages, page 0 sits 0.7 left and page 2 sits
 			// 0.7 right.
-			var setPos = Vector3.left * (((float)pageMaxCount-1)/2f - i%pageMaxCount) * 0.7f;
+			var setPos = Vector3.left * ((pageMaxCount-1)/2f - i%pageMaxCount) * 0.7f;
 			dotWidget.SetData( setPos );
 			listDot.Add( dotWidget );
 

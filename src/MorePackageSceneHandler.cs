@@ -53,8 +53,7 @@ public class MorePackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		// With at most one package left to buy, ItemWidget moves up to y = 4.
 		if(iapCnt<=1)
 		{
-			float q = pos.y-2;
-			ItemWidget.transform.localPosition = new Vector3(pos.x, q, pos.z);
+			ItemWidget.transform.localPosition = new Vector3(pos.x, pos.y-2, pos.z);
 			Debug.LogError("case up");
 		}
 		Debug.Log("inap : "+iapCnt);
@@ -88,8 +87,7 @@ public class MorePackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			// units lower.
 			if(!isWidget && packages[i].name.ToString().Trim() != Const.iapAllPackages.ToString().Trim())
 			{
-				float q = pos.y;
-				ItemWidget.transform.localPosition = new Vector3(pos.x, q, pos.z);
+				ItemWidget.transform.localPosition = pos;
 				pos.y-=2;
 				isWidget = true;
 			}

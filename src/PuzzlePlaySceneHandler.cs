@@ -97,8 +97,8 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 	{
 		var currentLevel = DataContainer<Data.Root>.Data.currentLevel;
 		var currentPackage = DataContainer<Data.Root>.Data.currentPackage;
-		var nextLevelNum = currentLevel.num;
-		if(nextLevelNum >= 0 && nextLevelNum < currentPackage.levelTables.levels.Length)
+		var levelNum = currentLevel.num;
+		if(levelNum >= 0 && levelNum < currentPackage.levelTables.levels.Length)
 		{
 			LoadLevel(currentLevel, 0.3f);
 		}
@@ -163,7 +163,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 	/// time, the board squashes to zero width, loads at the end of that, then grows back: 2 × time
 	/// in all.
 	/// </summary>
-	public void LoadLevel(Data.Level levelNum, float time = 0f)
+	public void LoadLevel(Data.Level level, float time = 0f)
 	{
 		
 		if(0 == time)
@@ -219,7 +219,7 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		Form_btn_groupBtnMoveLevel_btnPrevLevel.GetComponent<tk2dButton>().enabled = isEnabledPrev;
 
         // 30 levels per page: num 45 gives page 1.
-        int page = currentLevel.num / 30;
+        int page = currentLevel.num / LevelSceneHandler.group;
         if(currentPackage.record.page != page) currentPackage.record.page = page;
 
 		Refresh();
@@ -273,8 +273,8 @@ public class PuzzlePlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		}
 
 		// Moves left before the perfect count; over the limit shows "-".
-		int remind = currentLevel.flows.Length - puzzleCtrl.moveCount;
-		string textMove = remind < 0 ? "-" : string.Format("x{0}", remind);
+		int remain = currentLevel.flows.Length - puzzleCtrl.moveCount;
+		string textMove = remain < 0 ? "-" : string.Format("x{0}", remain);
 		if(Form_text_textMove.text != textMove)
 		{
 			Form_text_textMove.text = textMove;

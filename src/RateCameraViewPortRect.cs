@@ -23,11 +23,11 @@ public class RateCameraViewPortRect : MonoBehaviour
                 width = height;
             // Fraction of width for each side margin; with 125 and 100 that is 0.1, leaving 0.8
             // centred.
-            float widthRate2 = (deviceWidth - deviceHeight) * 0.5f;
-            widthRate2 = widthRate2 / deviceWidth;
-            camera.rect = new Rect(width * widthRate2 / width + camera.rect.x * (1 - 2 * widthRate2),
+            float sideMargin = (deviceWidth - deviceHeight) * 0.5f;
+            sideMargin = sideMargin / deviceWidth;
+            camera.rect = new Rect(width * sideMargin / width + camera.rect.x * (1 - 2 * sideMargin),
                                              camera.rect.y,
-                                             camera.rect.width * (1 - 2 * widthRate2),
+                                             camera.rect.width * (1 - 2 * sideMargin),
                                              camera.rect.height);
         }
         else if (deviceWidth < deviceHeight)
@@ -36,12 +36,12 @@ public class RateCameraViewPortRect : MonoBehaviour
                 height < width)//Editor下 不要转 // 手机设备上， 横竖屏
                 height = width;
             // Same as the width case, but as top and bottom margins.
-            float heightRate2 = (deviceHeight - deviceWidth) * 0.5f;
-            heightRate2 = heightRate2 / deviceHeight;
+            float topMargin = (deviceHeight - deviceWidth) * 0.5f;
+            topMargin = topMargin / deviceHeight;
             camera.rect = new Rect(camera.rect.x,
-                                height * heightRate2 / height + camera.rect.y * (1 - 2 * heightRate2),
+                                height * topMargin / height + camera.rect.y * (1 - 2 * topMargin),
                                              camera.rect.width,
-                                             camera.rect.height * (1 - 2 * heightRate2));
+                                             camera.rect.height * (1 - 2 * topMargin));
         }
         else
         {

@@ -21,8 +21,7 @@ public class ScrollWindow2 : MonoBehaviour
 	/// </summary>
 	public Vector3 offset {
 		get {
-			Vector3 offset = itemRoot.transform.localPosition - _initPosition;
-			return offset;
+			return itemRoot.transform.localPosition - _initPosition;
 		}
 		
 		set {
@@ -267,8 +266,7 @@ public class ScrollWindow2 : MonoBehaviour
 		// Release velocity is sampled over at least 0.03 s in world units per second; e.g. 0.06
 		// units over 0.03 s gives 2.
 		if (0.03f <= span) {
-			Vector3 vt = (xy - _samplingPosition) / span;
-			_samplingVelocity = vt;
+			_samplingVelocity = (xy - _samplingPosition) / span;
 			_samplingTick = Time.time;
 			_samplingPosition = xy;
 		}

@@ -92,8 +92,7 @@ public class StageWidgetHandler : MonoBehaviour, IHandlerBase, IWidget {
 		if(data.record.locked)
 			return;
 
-		var _handler = Scene.FindSceneRoot(transform.parent.gameObject).GetComponent<LevelSceneHandler>();
-		_handler.OnClick_stage(this);
+		Scene.FindSceneRoot(transform.parent.gameObject).GetComponent<LevelSceneHandler>().OnClick_stage(this);
 	}
 
 	private void OnMsgButtonDown(tk2dButton button) {
@@ -101,9 +100,6 @@ public class StageWidgetHandler : MonoBehaviour, IHandlerBase, IWidget {
 		if(data.record.locked && data.num != 0)
 			return;
 
-		var index = data.width - 5;
-		if(index < 0) index = 0;
-		
 		roundQuad.color = Color.white;
 		backQuad.color = Color.white;
 		textLevel.color = Color.black;

@@ -12,13 +12,13 @@ public class TutorialPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd {
 	private tk2dSprite Form_btnPuzzlePlay;
 
 	public void DoDataExchange() {
-		var package = Data.Const.defaultLevelTable;
+		var level = Data.Const.defaultLevelTable;
 			
 		// Without a default level table nothing is loaded and bg is not faded in.
-		if(package == null)
+		if(level == null)
 			return;
 		
-		puzzleCtrl.LoadLevel(package);
+		puzzleCtrl.LoadLevel(level);
 		
 		iTween.ColorFrom(bg, new Color(0,0,0,0), 0.5f);
 	}
