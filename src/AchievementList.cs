@@ -16,18 +16,18 @@ public class AchievementList :  GridContainer<IAchievementDescription> {
 		SetLayoutFunc( LayoutAchievementItem );
 	}
 
-	private void LayoutAchievementItem(IAchievementDescription lb, GameObject item, out bool clickable) {
+	private void LayoutAchievementItem(IAchievementDescription desc, GameObject item, out bool clickable) {
 		// Zero-padded index names keep the sorted grid in insertion order, e.g. the 12th row is
 		// "00011".
 		item.name = string.Format("{0:00000}", _itemList.Count); 
 		// achievement title
-		UISysFontLabel tex = PlatformUI.AddSysLabel(item, lb.hidden ? "?????" : lb.title, 30, UIWidget.Pivot.Left);
+		UISysFontLabel tex = PlatformUI.AddSysLabel(item, desc.hidden ? "?????" : desc.title, 30, UIWidget.Pivot.Left);
 		tex.transform.SetLocalPositionXY(-127, 26);
 		tex.MaxWidthPixels = 380;
 		tex.MaxHeightPixels = 30;
 
 		// achievement description
-        UISysFontLabel dtex = PlatformUI.AddSysLabel(item, lb.hidden ? string.Empty : lb.unachievedDescription, 25, UIWidget.Pivot.Left);
+        UISysFontLabel dtex = PlatformUI.AddSysLabel(item, desc.hidden ? string.Empty : desc.unachievedDescription, 25, UIWidget.Pivot.Left);
 		dtex.transform.SetLocalPositionXY(-127, -25);
 		dtex.MaxWidthPixels = 380;
 		dtex.MaxHeightPixels = 60;
@@ -85,9 +85,9 @@ public class AchievementList :  GridContainer<IAchievementDescription> {
 			foreach( var ach in this.achieveList ){
 				// Assumes every loaded achievement already has a row; an id with no row throws on
 				// the next line.
-				var obj = this[ach.id];
-				var tfmObj = obj.view.transform;
-				var tobj = obj.model;
+				var entry = this[ach.id];
+				var tfmObj = entry.view.transform;
+				var desc = entry.model;
 
 				// Completed rows swap in the achievement's own icon from the user atlas, named by
 				// its id.
@@ -107,7 +107,7 @@ public class AchievementList :  GridContainer<IAchievementDescription> {
 					icon.transform.SetLocalPositionZ(-1);
 
 					tfmObj.Find("percent").gameObject.SetActiveRecursively(false);
-					tfmObj.Find("description").GetComponent<UISysFontLabel>().text = tobj.achievedDescription;
+					tfmObj.Find("description").GetComponent<UISysFontLabel>().text = desc.achievedDescription;
 				}
 				else if( ach.percentCompleted > 0)
 				{

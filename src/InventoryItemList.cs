@@ -62,7 +62,7 @@ public class InventoryItemList : GridContainer<InventoryItem> {
 		// name
 		if( model.name != null )
 		{
-			var text = PlatformUI.AddSysLabel(item, (string)model.name, 25, UIWidget.Pivot.Center);
+			var text = PlatformUI.AddSysLabel(item, model.name, 25, UIWidget.Pivot.Center);
 			text.color = Color.black;
 			text.transform.SetLocalPositionXY(0, -90);
 		}

@@ -139,11 +139,11 @@ public class PlatformTest : MonoBehaviour {
 		}
 
 		if (GUILayout.Button ("Coroutine Custom Exception")) {
-			StartCoroutine(MonoCorutineCrash());
+			StartCoroutine(MonoCoroutineCrash());
 		}
 
 		if (GUILayout.Button ("Coroutine Null Exception")) {
-			StartCoroutine(MonoCorutineNullCrash());
+			StartCoroutine(MonoCoroutineNullCrash());
 		}
 
 		if (GUILayout.Button ("Assert Fail")) {
@@ -199,14 +199,14 @@ public class PlatformTest : MonoBehaviour {
 	/// The exception is thrown on the first MoveNext, so it surfaces through the coroutine runner
 	/// rather than at StartCoroutine's caller.
 	/// </summary>
-	IEnumerator MonoCorutineNullCrash ()
+	IEnumerator MonoCoroutineNullCrash ()
 	{
 		string crash = null;
 		crash = crash.ToLower();
 		yield break;
 	}
 
-	IEnumerator MonoCorutineCrash ()
+	IEnumerator MonoCoroutineCrash ()
 	{
 		// The yield after the throw is unreachable but makes this method an iterator, so the throw
 		// is deferred to the coroutine.

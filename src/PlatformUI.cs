@@ -55,7 +55,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 			}
 		}
 		
-		public void UpdateTimeScore(TimeScope newScope) {
+		public void UpdateTimeScope(TimeScope newScope) {
 			SCgrid.SetTimeScope(newScope, 10);
 			updateTimeScope();					
 		}
@@ -101,9 +101,9 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 			
 			// "__stringEntry__"는 리더보드가 없을때의 처리입니다.
 			if( score.leaderboardID == "__stringEntry__") {
-				UISysFontLabel lbladddata = AddSysLabel(item, score.userID, 25, UIWidget.Pivot.Center);	//userID에 메세지가 들어가있슴
-				lbladddata.color = Color.black;
-				lbladddata.gameObject.name = "__stringEntry__";
+				UISysFontLabel lblMessage = AddSysLabel(item, score.userID, 25, UIWidget.Pivot.Center);	//userID에 메세지가 들어가있슴
+				lblMessage.color = Color.black;
+				lblMessage.gameObject.name = "__stringEntry__";
 				
 				//클릭시 처리할 부분
 				if( score.formattedValue != null ){
@@ -322,13 +322,13 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 
 		// 입력한 리더보드의 시간 스케일에 따라 UI 변경
 		private void updateTimeScope() {
-			TimeScope timeScore = SCgrid.board.timeScope;
+			TimeScope timeScope = SCgrid.board.timeScope;
 			
 			UISprite today = lb_today.transform.parent.GetChildComponentNamed<UISprite>("Today");
 			UISprite week = lb_thisWeek.transform.parent.GetChildComponentNamed<UISprite>("Week");
 			UISprite alltime = lb_allTime.transform.parent.GetChildComponentNamed<UISprite>("AllTime");
 		
-			switch (timeScore) 
+			switch (timeScope) 
 			{
 			case TimeScope.Today :				
 				today.color = new Color32(0x47, 0x7a, 0x15, 0xff);
@@ -541,8 +541,8 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 
 	void OnLeaderboardOpen(GameObject sender) {
 		// Leaderboard rows are named by their index, which is parsed back to fetch the model.
-		int id = int.Parse(sender.name);
-		ILeaderboard lb = LBgrid.GetModelAt(id);
+		int index = int.Parse(sender.name);
+		ILeaderboard lb = LBgrid.GetModelAt(index);
 		if (lb != null) {
 			ShowScoreList(lb.id);
 		}
@@ -555,13 +555,13 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 
 	void updateTimeScope() 
 	{
-		TimeScope timeScore = SCgrid.board.timeScope;
+		TimeScope timeScope = SCgrid.board.timeScope;
 		
 		UISlicedSprite today = lb_today.transform.parent.GetChildComponentNamed<UISlicedSprite>("Today");
 		UISlicedSprite week = lb_thisWeek.transform.parent.GetChildComponentNamed<UISlicedSprite>("Week");
 		UISlicedSprite alltime = lb_allTime.transform.parent.GetChildComponentNamed<UISlicedSprite>("AllTime");
 		
-		switch (timeScore) 
+		switch (timeScope) 
 		{
 		case TimeScope.Today :				
 			today.fillCenter = true;
@@ -584,8 +584,8 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 	}
 	
 	void OnLeaderboardRange(GameObject sender) {
-		TimeScope timeScore = (TimeScope)System.Enum.Parse(typeof(TimeScope), sender.name);
-		SCgrid.SetTimeScope(timeScore, 25);
+		TimeScope timeScope = (TimeScope)System.Enum.Parse(typeof(TimeScope), sender.name);
+		SCgrid.SetTimeScope(timeScope, 25);
 		
 		updateTimeScope();
 	}
@@ -662,9 +662,9 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 	}//endof ShowPopupLeaderboardUI()
 	
 	void OnLeaderboardRange2(GameObject sender) {
-		TimeScope newtimeScore = (TimeScope)System.Enum.Parse(typeof(TimeScope), sender.name);
+		TimeScope timeScope = (TimeScope)System.Enum.Parse(typeof(TimeScope), sender.name);
 		
-		popupLBcntx.UpdateTimeScore( newtimeScore );
+		popupLBcntx.UpdateTimeScope( timeScope );
 	}
 	
 	void OnLoadNextPage2(GameObject sender) {
@@ -769,8 +769,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 			shopItemGrid.AddItemArray(Platform.Info.shopItems);
 		}
 		
-		// Category 0 falls through to the item tab; the enum value 0 is used as the default case.
-		if (category == 0)
+		if (category == ShopItem.Category.Item)
 			OnShopItem(null);
 		else if (category == ShopItem.Category.Coin)
 			OnShopMoney(null);
@@ -907,13 +906,13 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 		pos = store_Popup.transform.localPosition;
 		
 		Transform popupFlipTransform = store_Popup.transform.Find("flip");		
-		Transform popuptTransform = popupFlipTransform.Find("popup");
+		Transform popupTransform = popupFlipTransform.Find("popup");
 		
 		print (pos);
 		// Tooltips on the right half are mirrored with a -1 X scale and moved 280 left so they
 		// stay on screen.
 		if (pos.x > 50) {
-			popuptTransform.localPosition = new Vector3 (-120, 115, -1);
+			popupTransform.localPosition = new Vector3 (-120, 115, -1);
 			popupFlipTransform.SetLocalScaleXY(-1, 1);	
 
 			pos.x -= 280;
@@ -921,7 +920,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 
 		}
 		else {			
-			popuptTransform.localPosition = new Vector3 (120, 115, -1);
+			popupTransform.localPosition = new Vector3 (120, 115, -1);
 			popupFlipTransform.SetLocalScaleXY(1, 1);			
 		}
 		
@@ -949,7 +948,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 		InventoryItem item = myItemGrid[name];
 
 		if (item == null) return;
-		SetTooltipAt(sender.transform.position, (string)item.name, (string)item.description);
+		SetTooltipAt(sender.transform.position, item.name, item.description);
 	}
 	
 	//ShopitemlistView	
@@ -961,7 +960,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 		ShopItem item = shopItemGrid[name];
 		
 		if (item == null) return;
-		SetTooltipAt(sender.transform.position, (string)item.name, (string)item.description);
+		SetTooltipAt(sender.transform.position, item.name, item.description);
 	}
 	
 	//store popup - restore
@@ -1369,7 +1368,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 		
 		if (titleString == "store")
 		{
-			store_gameName.text = (string)Platform.Info.appName;
+			store_gameName.text = Platform.Info.appName;
 			store_gameIcon.atlas = userAtlas;
 			store_gameIcon.spriteName = "appIcon";
 			store_gameIcon.transform.SetLocalScaleXY(90, 90);
@@ -1379,7 +1378,7 @@ public class PlatformUI : SingletonMonoBehaviour<PlatformUI> {
 		}
 		else
 		{
-			gameName.text = (string)Platform.Info.appName;
+			gameName.text = Platform.Info.appName;
 			gameIcon.atlas = userAtlas;
 			gameIcon.spriteName = "appIcon";
 			
