@@ -105,18 +105,18 @@ public class CrittercismHelper : AutoActivator
 	/// Null or empty text becomes an empty string, so the plugin never receives null. Other text is
 	/// URL-escaped.
 	/// </summary>
-	static string _EscapeString(string enter)
+	static string _EscapeString(string text)
 	{
-		if (String.IsNullOrEmpty(enter))
+		if (String.IsNullOrEmpty(text))
 		{
-			enter = string.Empty;	
+			text = string.Empty;	
 		}
 		else 
 		{
-			enter = WWW.EscapeURL(enter);
+			text = WWW.EscapeURL(text);
 		}
 		
-		return enter;
+		return text;
 	}
 	#endregion Support
 
@@ -153,9 +153,9 @@ public class CrittercismHelper : AutoActivator
 
 		try
 		{	
-			Type i_objType = args.ExceptionObject.GetType();
+			Type objType = args.ExceptionObject.GetType();
 			// AppDomain에 존재하는(예외 처리되지 않은) 예외를 처리할 메서드.(일치하는 처리되지 않은 예외값을 저장)
-			if (typeof(Exception).IsAssignableFrom(i_objType))
+			if (typeof(Exception).IsAssignableFrom(objType))
 			{
 				Exception exception = (Exception)args.ExceptionObject;
 				

@@ -61,10 +61,10 @@ public class StorePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd {
 		GameObject[] objects = GameObject.FindGameObjectsWithTag("_UIOverlay");
 
 		Vector3 zPos = Vector3.zero;
-		foreach(GameObject obj1 in objects) {
-			if( obj1.name == "PopupTopMenu" ) {
-				zPos.x = obj1.transform.position.x;
-				zPos.y = obj1.transform.position.y;
+		foreach(GameObject overlay in objects) {
+			if( overlay.name == "PopupTopMenu" ) {
+				zPos.x = overlay.transform.position.x;
+				zPos.y = overlay.transform.position.y;
 				zPos.z = -99.0f;
 			}
 		}

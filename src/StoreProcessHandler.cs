@@ -85,7 +85,7 @@ public class StoreProcessHandler : SingletonMonoBehaviour<StoreProcessHandler> {
 	}
 	
 	
-	public void ProcessRestoreAllPurchases(GameObject btnRestroe, Vector3 position) {
+	public void ProcessRestoreAllPurchases(GameObject btnRestore, Vector3 position) {
 
 		Vector3 newPos = new Vector3(position.x, position.y, MessageBlock.transform.position.z);
 		MessageBlock.transform.position = newPos;		
@@ -119,7 +119,7 @@ public class StoreProcessHandler : SingletonMonoBehaviour<StoreProcessHandler> {
 						// The flag is set and the button hidden only when the store returns a
 						// list.
 						PlayerPrefs.SetInt("PriveLioPlatform.UncleBill.Restored", 1);												
-						btnRestroe.SetActiveRecursively(false);
+						btnRestore.SetActiveRecursively(false);
 					}
 				});			
 			}

@@ -95,8 +95,7 @@ public class TableRecord {
 			
 			// The key is the path with the persistent-data prefix removed, matching SaveRecord. If
 			// that key is absent, the MD5 of the full path is tried as a key.
-			string all = xmlFile.Replace(Application.persistentDataPath, string.Empty);
-			string key = all;
+			string key = xmlFile.Replace(Application.persistentDataPath, string.Empty);
 
 			if (PlayerPrefs.HasKey(key))
 			{
@@ -187,8 +186,7 @@ public class TableRecord {
 						// found.
 						xmlFile = xmlFile.Replace(Application.persistentDataPath, string.Empty);
 					
-						string key = xmlFile;
-						PlayerPrefs.SetString(key, xmlData);
+						PlayerPrefs.SetString(xmlFile, xmlData);
 					}
 				}
 			}

@@ -10,8 +10,8 @@ using UnityEngine.SocialPlatforms.Scoreoid;
 /// </summary>
 public class TestScoreoidAPI : MonoBehaviour {
 
-	private void CreatePlayers(int user, int scoresPerUser){
-		for( int i = 0; i < user; ++i){
+	private void CreatePlayers(int userCount, int scoresPerUser){
+		for( int i = 0; i < userCount; ++i){
 			// Random suffix keeps names unique enough across runs; a repeated name depends on how
 			// the service handles duplicates.
 			string name = "TestUser" + UnityEngine.Random.Range(0, 1000000).ToString();

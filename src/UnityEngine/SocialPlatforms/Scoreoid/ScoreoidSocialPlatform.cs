@@ -44,7 +44,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 						applyFromHashtable (_localUser ["achievements"] as string);
 						Platform.SafeCallback<bool> (callback, true);
 
-						PlayerPrefs.SetString ("ScoreoidAuthentication", ((UserProfile)_localUser).id);
+						PlayerPrefs.SetString ("ScoreoidAuthentication", _localUser.id);
 						SyncLocalData ();
 						CheckCPIRequest ();
 					} else {
@@ -57,7 +57,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 									Platform.SafeCallback<bool> (callback, true);
 									SyncLocalData ();
 
-									PlayerPrefs.SetString ("ScoreoidAuthentication", ((UserProfile)_localUser).id);
+									PlayerPrefs.SetString ("ScoreoidAuthentication", _localUser.id);
 									CheckCPIRequest ();
 								});
 							} else {
@@ -270,8 +270,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 		}
 		#endregion
 		
-		void DecideUserName(String newUsername, Action<bool> callback, bool checkUDID = false)	{
-			String queryName = newUsername;
+		void DecideUserName(String queryName, Action<bool> callback, bool checkUDID = false)	{
 			API.getPlayer(queryName, delegate(Hashtable userData) {
 				if(userData == null)	{
 					API.createPlayer(queryName, SystemInfo.operatingSystem, achievementToJson(), delegate(bool success) {
@@ -282,7 +281,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 								Platform.SafeCallback<bool>(callback, true);
 								SyncLocalData();
 
-								PlayerPrefs.SetString("ScoreoidAuthentication", ((UserProfile)_localUser).id);
+								PlayerPrefs.SetString("ScoreoidAuthentication", _localUser.id);
 								CheckCPIRequest ();
 							});
 						}else{
@@ -294,12 +293,12 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 					applyFromHashtable(_localUser["achievements"] as string);
 					Platform.SafeCallback<bool>(callback, true);
 					
-					PlayerPrefs.SetString("ScoreoidAuthentication", ((UserProfile)_localUser).id);
+					PlayerPrefs.SetString("ScoreoidAuthentication", _localUser.id);
 					SyncLocalData();
 					CheckCPIRequest ();
 				}else{
-					System.Random rander = new System.Random();
-					DecideUserName(queryName + rander.Next(0, 9), callback);
+					System.Random random = new System.Random();
+					DecideUserName(queryName + random.Next(0, 9), callback);
 				}
 			});
 		}
@@ -308,9 +307,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 			UserProfile profile = new UserProfile();
 			string userName = ((String)userHash["first_name"]);
 
-			string ASCIIname = userName;
-						
-			userName = ASCIIname.Base64Decode(System.Text.Encoding.Unicode) ;
+			userName = userName.Base64Decode(System.Text.Encoding.Unicode) ;
 
 			profile.SetUserName(userName);
 			profile.SetUserID((String)userHash["username"]);
@@ -514,11 +511,11 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 		}
 
 		bool SetLocalPlayerScore(Leaderboard board)	{
-			IScore[] copiedList = board.scores;
+			IScore[] scores = board.scores;
 			
-			for(int i=0; i<copiedList.Length; i++)	{
-				Score score = (Score)copiedList[i];
-				if(score.userID == ((UserProfile)_localUser).id)	{
+			for(int i=0; i<scores.Length; i++)	{
+				Score score = (Score)scores[i];
+				if(score.userID == _localUser.id)	{
 					board.SetLocalUserScore(score);
 					return true;
 				}
@@ -560,7 +557,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 			dataHash[gameID] = "requested";
 			Debug.Log(dataHash.toJson());
 
-			API.updatePlayerField(((UserProfile)_localUser).id, "cpi_info", dataHash.toJson(), null);
+			API.updatePlayerField(_localUser.id, "cpi_info", dataHash.toJson(), null);
 
 			PlayerPrefs.SetString("pending_install", gameID);
 			PlayerPrefs.SetString("pending_install_reward", rewardID);
@@ -579,7 +576,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 						String val = (string)dataHash[installKey];
 						if(val == "installed")	{
 							dataHash.Remove(installKey);
-							API.updatePlayerField(((UserProfile)_localUser).id, "cpi_info", dataHash.toJson(), null);
+							API.updatePlayerField(_localUser.id, "cpi_info", dataHash.toJson(), null);
 
 							ShopItem giveaway = Platform.Info.GetShopItemByID(PlayerPrefs.GetString("pending_install_reward"));
 							if(giveaway != null)	{
@@ -599,7 +596,7 @@ namespace UnityEngine.SocialPlatforms.Scoreoid
 				String val = (string)dataHash[bundle];
 				if(val == "requested")	{
 					dataHash[bundle] = "installed";
-					API.updatePlayerField(((UserProfile)_localUser).id, "cpi_info", dataHash.toJson(), null);
+					API.updatePlayerField(_localUser.id, "cpi_info", dataHash.toJson(), null);
 				}
 			}		
 		}
