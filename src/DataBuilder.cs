@@ -40,26 +40,26 @@ public sealed class DataBuilder : TypeModel
         // Only the exact type is accepted. A subclass might carry members this writer does not
         // know about, so it is rejected instead of being written without them.
         if (obj.GetType() != typeof(Data.Level)) ThrowUnexpectedSubtype(typeof(Data.Level), obj.GetType());
-        Int32 val;
+        Int32 number;
         // Zero is not written. On reading, an absent field leaves the member at whatever the
         // target already had. So a zero only survives a round trip into a freshly created object;
         // merging into an existing Level keeps its old non-zero width.
-        if ((val = obj.width) != default(Int32))
+        if ((number = obj.width) != default(Int32))
         {
             // Int32 goes out as a plain varint. A negative value takes ten bytes on the wire,
             // while small positive values take one or two.
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
-            ProtoWriter.WriteInt32(val, dest);
+            ProtoWriter.WriteInt32(number, dest);
         }
-        if ((val = obj.height) != default(Int32))
+        if ((number = obj.height) != default(Int32))
         {
             ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
-            ProtoWriter.WriteInt32(val, dest);
+            ProtoWriter.WriteInt32(number, dest);
         }
-        Byte[][] vals1;
-        if ((vals1 = obj.flows) != null)
+        Byte[][] flows;
+        if ((flows = obj.flows) != null)
         {
-            foreach (Byte[] item in vals1)
+            foreach (Byte[] item in flows)
             {
                 // Null entries are dropped without a placeholder. After a round trip the array is
                 // shorter and later entries move down: [a, null, b] reads back as [a, b].
@@ -70,35 +70,35 @@ public sealed class DataBuilder : TypeModel
                 }
             }
         }
-        Byte[] val1;
-        if ((val1 = obj.bridge) != null)
+        Byte[] bytes;
+        if ((bytes = obj.bridge) != null)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.String, dest);
-            ProtoWriter.WriteBytes(val1, dest);
+            ProtoWriter.WriteBytes(bytes, dest);
         }
-        if ((val1 = obj.block) != null)
+        if ((bytes = obj.block) != null)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.String, dest);
-            ProtoWriter.WriteBytes(val1, dest);
+            ProtoWriter.WriteBytes(bytes, dest);
         }
-        if ((val1 = obj.bend) != null)
+        if ((bytes = obj.bend) != null)
         {
             ProtoWriter.WriteFieldHeader(6, WireType.String, dest);
-            ProtoWriter.WriteBytes(val1, dest);
+            ProtoWriter.WriteBytes(bytes, dest);
         }
-        if ((val1 = obj.cross) != null)
+        if ((bytes = obj.cross) != null)
         {
             ProtoWriter.WriteFieldHeader(7, WireType.String, dest);
-            ProtoWriter.WriteBytes(val1, dest);
+            ProtoWriter.WriteBytes(bytes, dest);
         }
-        String val2;
+        String text;
         // Field 100 carries key in every type that has one. Field numbers are the file format.
         // Changing a number here or in the matching Read case makes existing files load into the
         // wrong member or have that field skipped.
-        if ((val2 = obj.key) != null)
+        if ((text = obj.key) != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
-            ProtoWriter.WriteString(val2, dest);
+            ProtoWriter.WriteString(text, dest);
         }
     }
     /// <summary>
@@ -199,34 +199,34 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.LevelTables obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.LevelTables)) ThrowUnexpectedSubtype(typeof(Data.LevelTables), obj.GetType());
-        Data.LevelTables.Page[] vals1;
+        Data.LevelTables.Page[] pages;
         SubItemToken tok;
-        if ((vals1 = obj.pages) != null)
+        if ((pages = obj.pages) != null)
         {
-            foreach (Data.LevelTables.Page val1 in vals1)
+            foreach (Data.LevelTables.Page page in pages)
             {
-                if (val1 == null) continue;
+                if (page == null) continue;
                 {
                     // Nested messages go out as length-delimited fields. StartSubItem and
                     // EndSubItem must pair around exactly one Write so the length prefix covers
                     // only the child's bytes.
                     ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
-                    tok = ProtoWriter.StartSubItem(val1, dest);
-                    Write(val1, dest);
+                    tok = ProtoWriter.StartSubItem(page, dest);
+                    Write(page, dest);
                     ProtoWriter.EndSubItem(tok, dest);
                 }
             }
         }
-        Data.Level[] vals2;
-        if ((vals2 = obj.levels) != null)
+        Data.Level[] levels;
+        if ((levels = obj.levels) != null)
         {
-            foreach (Data.Level val2 in vals2)
+            foreach (Data.Level level in levels)
             {
-                if (val2 == null) continue;
+                if (level == null) continue;
                 {
                     ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-                    tok = ProtoWriter.StartSubItem(val2, dest);
-                    Write(val2, dest);
+                    tok = ProtoWriter.StartSubItem(level, dest);
+                    Write(level, dest);
                     ProtoWriter.EndSubItem(tok, dest);
                 }
             }
@@ -302,22 +302,22 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.LevelTables.Page obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.LevelTables.Page)) ThrowUnexpectedSubtype(typeof(Data.LevelTables.Page), obj.GetType());
-        Int32 val;
-        if ((val = obj.num) != default(Int32))
+        Int32 number;
+        if ((number = obj.num) != default(Int32))
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
-            ProtoWriter.WriteInt32(val, dest);
+            ProtoWriter.WriteInt32(number, dest);
         }
-        String val1;
-        if ((val1 = obj.title) != null)
+        String text;
+        if ((text = obj.title) != null)
         {
             ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val1 = obj.comment) != null)
+        if ((text = obj.comment) != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
     }
     static Data.LevelTables.Page Read(Data.LevelTables.Page obj, ProtoReader source)
@@ -357,11 +357,11 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.Options obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.Options)) ThrowUnexpectedSubtype(typeof(Data.Options), obj.GetType());
-        String val;
-        if ((val = obj.key) != null)
+        String text;
+        if ((text = obj.key) != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
-            ProtoWriter.WriteString(val, dest);
+            ProtoWriter.WriteString(text, dest);
         }
     }
     static Data.Options Read(Data.Options obj, ProtoReader source)
@@ -394,84 +394,84 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.Package obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.Package)) ThrowUnexpectedSubtype(typeof(Data.Package), obj.GetType());
-        Int32 val;
-        if ((val = obj.num) != default(Int32))
+        Int32 number;
+        if ((number = obj.num) != default(Int32))
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
-            ProtoWriter.WriteInt32(val, dest);
+            ProtoWriter.WriteInt32(number, dest);
         }
-        String val1;
-        if ((val1 = obj.name) != null)
+        String text;
+        if ((text = obj.name) != null)
         {
             ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val1 = obj.display) != null)
+        if ((text = obj.display) != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val1 = obj.description) != null)
+        if ((text = obj.description) != null)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        Byte[] val2;
-        if ((val2 = obj.color) != null)
+        Byte[] bytes;
+        if ((bytes = obj.color) != null)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.String, dest);
-            ProtoWriter.WriteBytes(val2, dest);
+            ProtoWriter.WriteBytes(bytes, dest);
         }
-        if ((val1 = obj.clear) != null)
+        if ((text = obj.clear) != null)
         {
             ProtoWriter.WriteFieldHeader(6, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val1 = obj.perfect) != null)
+        if ((text = obj.perfect) != null)
         {
             ProtoWriter.WriteFieldHeader(7, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val1 = obj.iap) != null)
+        if ((text = obj.iap) != null)
         {
             ProtoWriter.WriteFieldHeader(8, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
         // count follows the same rule as width: zero is omitted and reads back as the target's
         // existing value.
-        if ((val = obj.count) != default(Int32))
+        if ((number = obj.count) != default(Int32))
         {
             ProtoWriter.WriteFieldHeader(9, WireType.Variant, dest);
-            ProtoWriter.WriteInt32(val, dest);
+            ProtoWriter.WriteInt32(number, dest);
         }
-        Data.LevelTables val3;
+        Data.LevelTables levelTables;
         // The level tables are a single nested message. Repeated occurrences on read merge into
         // one LevelTables rather than forming a list.
-        if ((val3 = obj.levelTables) != null)
+        if ((levelTables = obj.levelTables) != null)
         {
             ProtoWriter.WriteFieldHeader(11, WireType.String, dest);
-            SubItemToken tok = ProtoWriter.StartSubItem(val3, dest);
-            Write(val3, dest);
+            SubItemToken tok = ProtoWriter.StartSubItem(levelTables, dest);
+            Write(levelTables, dest);
             ProtoWriter.EndSubItem(tok, dest);
         }
-        Data.TimeAttack[] vals1;
-        if ((vals1 = obj.timeAttack) != null)
+        Data.TimeAttack[] timeAttacks;
+        if ((timeAttacks = obj.timeAttack) != null)
         {
-            foreach (Data.TimeAttack val4 in vals1)
+            foreach (Data.TimeAttack timeAttack in timeAttacks)
             {
-                if (val4 == null) continue;
+                if (timeAttack == null) continue;
                 {
                     ProtoWriter.WriteFieldHeader(12, WireType.String, dest);
-                    SubItemToken tok1 = ProtoWriter.StartSubItem(val4, dest);
-                    Write(val4, dest);
+                    SubItemToken tok1 = ProtoWriter.StartSubItem(timeAttack, dest);
+                    Write(timeAttack, dest);
                     ProtoWriter.EndSubItem(tok1, dest);
                 }
             }
         }
-        if ((val1 = obj.key) != null)
+        if ((text = obj.key) != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
     }
     /// <summary>
@@ -577,27 +577,27 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.PackageAchievement obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.PackageAchievement)) ThrowUnexpectedSubtype(typeof(Data.PackageAchievement), obj.GetType());
-        Int32 val;
-        if ((val = obj.count) != default(Int32))
+        Int32 number;
+        if ((number = obj.count) != default(Int32))
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
-            ProtoWriter.WriteInt32(val, dest);
+            ProtoWriter.WriteInt32(number, dest);
         }
-        String val1;
-        if ((val1 = obj.clear) != null)
+        String text;
+        if ((text = obj.clear) != null)
         {
             ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val1 = obj.perfect) != null)
+        if ((text = obj.perfect) != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val1 = obj.key) != null)
+        if ((text = obj.key) != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
-            ProtoWriter.WriteString(val1, dest);
+            ProtoWriter.WriteString(text, dest);
         }
     }
     static Data.PackageAchievement Read(Data.PackageAchievement obj, ProtoReader source)
@@ -641,17 +641,17 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.PackageTables obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.PackageTables)) ThrowUnexpectedSubtype(typeof(Data.PackageTables), obj.GetType());
-        Data.Package[] vals1;
+        Data.Package[] packages;
         SubItemToken tok;
-        if ((vals1 = obj.packages) != null)
+        if ((packages = obj.packages) != null)
         {
-            foreach (Data.Package val1 in vals1)
+            foreach (Data.Package package in packages)
             {
-                if (val1 == null) continue;
+                if (package == null) continue;
                 {
                     ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
-                    tok = ProtoWriter.StartSubItem(val1, dest);
-                    Write(val1, dest);
+                    tok = ProtoWriter.StartSubItem(package, dest);
+                    Write(package, dest);
                     ProtoWriter.EndSubItem(tok, dest);
                 }
             }
@@ -659,38 +659,38 @@ public sealed class DataBuilder : TypeModel
         // trialPackages uses the same Package type as packages. Only the field number, 2 rather
         // than 1, tells them apart on read, so swapping the numbers would move every package into
         // the other list.
-        if ((vals1 = obj.trialPackages) != null)
+        if ((packages = obj.trialPackages) != null)
         {
-            foreach (Data.Package val1 in vals1)
+            foreach (Data.Package package in packages)
             {
-                if (val1 == null) continue;
+                if (package == null) continue;
                 {
                     ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-                    tok = ProtoWriter.StartSubItem(val1, dest);
-                    Write(val1, dest);
+                    tok = ProtoWriter.StartSubItem(package, dest);
+                    Write(package, dest);
                     ProtoWriter.EndSubItem(tok, dest);
                 }
             }
         }
-        Data.PackageAchievement[] vals2;
-        if ((vals2 = obj.achievements) != null)
+        Data.PackageAchievement[] achievements;
+        if ((achievements = obj.achievements) != null)
         {
-            foreach (Data.PackageAchievement val2 in vals2)
+            foreach (Data.PackageAchievement achievement in achievements)
             {
-                if (val2 == null) continue;
+                if (achievement == null) continue;
                 {
                     ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
-                    tok = ProtoWriter.StartSubItem(val2, dest);
-                    Write(val2, dest);
+                    tok = ProtoWriter.StartSubItem(achievement, dest);
+                    Write(achievement, dest);
                     ProtoWriter.EndSubItem(tok, dest);
                 }
             }
         }
-        String val;
-        if ((val = obj.key) != null)
+        String text;
+        if ((text = obj.key) != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
-            ProtoWriter.WriteString(val, dest);
+            ProtoWriter.WriteString(text, dest);
         }
     }
     /// <summary>
@@ -783,20 +783,20 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.Root obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.Root)) ThrowUnexpectedSubtype(typeof(Data.Root), obj.GetType());
-        Data.Options val2;
-        if ((val2 = obj.options) != null)
+        Data.Options options;
+        if ((options = obj.options) != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
-            SubItemToken tok = ProtoWriter.StartSubItem(val2, dest);
-            Write(val2, dest);
+            SubItemToken tok = ProtoWriter.StartSubItem(options, dest);
+            Write(options, dest);
             ProtoWriter.EndSubItem(tok, dest);
         }
-        Data.PackageTables val3;
-        if ((val3 = obj.packageTables) != null)
+        Data.PackageTables packageTables;
+        if ((packageTables = obj.packageTables) != null)
         {
             ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-            SubItemToken tok1 = ProtoWriter.StartSubItem(val3, dest);
-            Write(val3, dest);
+            SubItemToken tok1 = ProtoWriter.StartSubItem(packageTables, dest);
+            Write(packageTables, dest);
             ProtoWriter.EndSubItem(tok1, dest);
         }
     }
@@ -846,27 +846,27 @@ public sealed class DataBuilder : TypeModel
     static void Write(Data.TimeAttack obj, ProtoWriter dest)
     {
         if (obj.GetType() != typeof(Data.TimeAttack)) ThrowUnexpectedSubtype(typeof(Data.TimeAttack), obj.GetType());
-        String val;
-        if ((val = obj.name) != null)
+        String text;
+        if ((text = obj.name) != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
-            ProtoWriter.WriteString(val, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        if ((val = obj.title) != null)
+        if ((text = obj.title) != null)
         {
             ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-            ProtoWriter.WriteString(val, dest);
+            ProtoWriter.WriteString(text, dest);
         }
-        Int32 val1;
-        if ((val1 = obj.time) != default(Int32))
+        Int32 number;
+        if ((number = obj.time) != default(Int32))
         {
             ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
-            ProtoWriter.WriteInt32(val1, dest);
+            ProtoWriter.WriteInt32(number, dest);
         }
-        if ((val = obj.key) != null)
+        if ((text = obj.key) != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, dest);
-            ProtoWriter.WriteString(val, dest);
+            ProtoWriter.WriteString(text, dest);
         }
     }
     static Data.TimeAttack Read(Data.TimeAttack obj, ProtoReader source)
