@@ -151,12 +151,12 @@ public class DataMigration : MonoBehaviour {
 		// are 10 or more clears. A null or empty id is skipped.
 		if(achievement.clear != null && achievement.clear != string.Empty && achievement.count <= countClear)
 		{
-			string steamId = achievement.clear;
-			Debug.Log("ReportScore : " + steamId);
+			string achievementId = achievement.clear;
+			Debug.Log("ReportScore : " + achievementId);
 			// The flag is saved only when the report succeeds; a failure leaves it unset.
-			Social.ReportProgress(steamId, 100.0f, (success) => {
+			Social.ReportProgress(achievementId, 100.0f, (success) => {
 				
-				Debug.Log("ReportScore : " + steamId+ "  Result : " + success);
+				Debug.Log("ReportScore : " + achievementId+ "  Result : " + success);
 				
 				if(success) {
 					achievement.record.isClear = true;
@@ -167,11 +167,11 @@ public class DataMigration : MonoBehaviour {
 		
 		if(achievement.perfect != null && achievement.perfect != string.Empty && achievement.count <= countPerfect)
 		{
-			string steamId = achievement.perfect;
-			Debug.Log("ReportScore : " + steamId);
-			Social.ReportProgress(steamId, 100.0f, (success) => {
+			string achievementId = achievement.perfect;
+			Debug.Log("ReportScore : " + achievementId);
+			Social.ReportProgress(achievementId, 100.0f, (success) => {
 				
-				Debug.Log("ReportScore : " + steamId+ "  Result : " + success);
+				Debug.Log("ReportScore : " + achievementId+ "  Result : " + success);
 				
 				if(success)
 				{
@@ -187,13 +187,13 @@ public class DataMigration : MonoBehaviour {
 		// 클리어 보고 
 		if(package.clear != null && package.clear != string.Empty && package.levelTables.IsClear())
 		{
-			string steamId = package.clear;
+			string achievementId = package.clear;
 			
-			Debug.Log("ReportScore : " + steamId);
+			Debug.Log("ReportScore : " + achievementId);
 			
-			Social.ReportProgress(steamId, 100.0f, (success) => {
+			Social.ReportProgress(achievementId, 100.0f, (success) => {
 				
-				Debug.Log("ReportScore : " + steamId+ "  Result : " + success);
+				Debug.Log("ReportScore : " + achievementId+ "  Result : " + success);
 				
 				if(success)
 				{
@@ -206,13 +206,13 @@ public class DataMigration : MonoBehaviour {
 		// 퍼펙트 보고
 		if(package.perfect != null && package.perfect != string.Empty && package.levelTables.IsPerfect() )
 		{
-			string steamId = package.perfect;
+			string achievementId = package.perfect;
 			
-			Debug.Log("ReportScore : " + steamId);
+			Debug.Log("ReportScore : " + achievementId);
 			
-			Social.ReportProgress(steamId, 100.0f, (success) => {
+			Social.ReportProgress(achievementId, 100.0f, (success) => {
 				
-				Debug.Log("ReportScore : " + steamId+ "  Result : " + success);
+				Debug.Log("ReportScore : " + achievementId+ "  Result : " + success);
 				
 				if(success) 
 				{
